@@ -1,0 +1,10 @@
+namespace IxsaVo.DAL
+{
+    public class OptionSet
+    {
+        public int Id { get; set; }
+        public string Value { get; set; }
+        
+    }
+
+}

@@ -1,0 +1,18 @@
+using IxsaVo.DAL;
+using System.Data.SqlTypes;
+using System.Web.UI;
+using IxsaVo;
+using IxsaVo.Services;
+
+namespace IxsaVo.Model
+{
+    /// <summary>
+    /// Plain user record with only identity fields: id, user name and email.
+    /// </summary>
+    public class AspNetUsers
+    {
+        public string Id { get; set; }
+        public string UserName { get; set; }
+        public string Email { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace IxsaVo.Model
+{
+    /// <summary>
+    /// Kinds of connection problem, used to choose what to report.
+    /// </summary>
+    public enum ConnectionIssueType
+    {
+        NoInternet,
+        PoorConnection,
+        Timeout,
+        Unknown,
+        ServerSyncError
+    }
+}
