@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using IxsaVo.Data.DAO;
 
 
 namespace IxsaVo.Common

@@ -37,7 +37,7 @@ namespace IxsaVo.Common
             cb.SaveState();
             cb.SetGState(gState);
             cb.BeginText();
-            cb.SetColorFill(BaseColor.LIGHT_GRAY);
+            cb.SetColorFill(BaseColor.LightGray);
             cb.SetFontAndSize(baseFont, 60);
 
             float x = writer.PageSize.Width / 2;

@@ -608,7 +608,7 @@ namespace IxsaVo.Controls
                     headerTable.SpacingAfter = 0;
                     headerTable.DefaultCell.Padding = 2;
                     headerTable.DefaultCell.Border = PdfPCell.TOP_BORDER | PdfPCell.BOTTOM_BORDER | PdfPCell.LEFT_BORDER | PdfPCell.RIGHT_BORDER;
-                    headerTable.DefaultCell.BorderColor = BaseColor.GRAY;
+                    headerTable.DefaultCell.BorderColor = BaseColor.Gray;
 
                     // Logo Cell
                     string logoUrl = orglogoUrl;
@@ -635,7 +635,7 @@ namespace IxsaVo.Controls
                         : new PdfPCell(new Phrase("Logo Not Found"));
 
                     logoCell.Border = PdfPCell.TOP_BORDER | PdfPCell.BOTTOM_BORDER | PdfPCell.LEFT_BORDER | PdfPCell.RIGHT_BORDER;
-                    logoCell.BorderColor = BaseColor.GRAY;
+                    logoCell.BorderColor = BaseColor.Gray;
                     logoCell.HorizontalAlignment = Element.ALIGN_LEFT;
                     logoCell.PaddingTop = 8;
                     logoCell.PaddingLeft = 12;
@@ -645,7 +645,7 @@ namespace IxsaVo.Controls
                     // Title Cell
                     PdfPCell titleCell = new PdfPCell(new Phrase("CORRECTIVE ACTION REPORT", FontFactory.GetFont("Helvetica-Bold", 18)));
                     titleCell.Border = PdfPCell.TOP_BORDER | PdfPCell.BOTTOM_BORDER | PdfPCell.LEFT_BORDER | PdfPCell.RIGHT_BORDER;
-                    titleCell.BorderColor = BaseColor.GRAY;
+                    titleCell.BorderColor = BaseColor.Gray;
                     titleCell.HorizontalAlignment = Element.ALIGN_CENTER;
                     titleCell.VerticalAlignment = Element.ALIGN_MIDDLE;
                     headerTable.AddCell(titleCell);
@@ -653,7 +653,7 @@ namespace IxsaVo.Controls
                     // Date Cell
                     PdfPCell dateCell = new PdfPCell(new Phrase("Date of Issue: " + DateTime.Now.ToString("dd-MMM-yyyy"), FontFactory.GetFont("Helvetica", 8)));
                     dateCell.Border = PdfPCell.TOP_BORDER | PdfPCell.BOTTOM_BORDER | PdfPCell.LEFT_BORDER | PdfPCell.RIGHT_BORDER;
-                    dateCell.BorderColor = BaseColor.GRAY;
+                    dateCell.BorderColor = BaseColor.Gray;
                     dateCell.HorizontalAlignment = Element.ALIGN_CENTER;
                     dateCell.VerticalAlignment = Element.ALIGN_MIDDLE;
                     headerTable.AddCell(dateCell);
@@ -671,7 +671,7 @@ namespace IxsaVo.Controls
                     infoTable.SpacingAfter = 0;
                     infoTable.DefaultCell.Padding = 2;
                     infoTable.DefaultCell.Border = PdfPCell.TOP_BORDER | PdfPCell.BOTTOM_BORDER | PdfPCell.LEFT_BORDER | PdfPCell.RIGHT_BORDER;
-                    infoTable.DefaultCell.BorderColor = BaseColor.GRAY;
+                    infoTable.DefaultCell.BorderColor = BaseColor.Gray;
 
                     Font boldFont = FontFactory.GetFont("Helvetica-Bold", 10);
                     Font normalFont = FontFactory.GetFont("Helvetica", 10);
@@ -686,8 +686,8 @@ namespace IxsaVo.Controls
                     // A missing fetch-detail record leaves the inspector blank instead of failing.
                     string inspector = fetchDt?.inspector ?? "";
 
-                    void AddLabel(string text) { var c = new PdfPCell(new Phrase(text, boldFont)); c.Border = PdfPCell.TOP_BORDER | PdfPCell.BOTTOM_BORDER | PdfPCell.LEFT_BORDER | PdfPCell.RIGHT_BORDER; c.BorderColor = BaseColor.GRAY; c.Padding = 2; infoTable.AddCell(c); }
-                    void AddVal(string text) { var c = new PdfPCell(new Phrase(text, normalFont)); c.Border = PdfPCell.TOP_BORDER | PdfPCell.BOTTOM_BORDER | PdfPCell.LEFT_BORDER | PdfPCell.RIGHT_BORDER; c.BorderColor = BaseColor.GRAY; c.Padding = 2; infoTable.AddCell(c); }
+                    void AddLabel(string text) { var c = new PdfPCell(new Phrase(text, boldFont)); c.Border = PdfPCell.TOP_BORDER | PdfPCell.BOTTOM_BORDER | PdfPCell.LEFT_BORDER | PdfPCell.RIGHT_BORDER; c.BorderColor = BaseColor.Gray; c.Padding = 2; infoTable.AddCell(c); }
+                    void AddVal(string text) { var c = new PdfPCell(new Phrase(text, normalFont)); c.Border = PdfPCell.TOP_BORDER | PdfPCell.BOTTOM_BORDER | PdfPCell.LEFT_BORDER | PdfPCell.RIGHT_BORDER; c.BorderColor = BaseColor.Gray; c.Padding = 2; infoTable.AddCell(c); }
 
                     AddLabel("Client:");
                     AddVal(clientName);
@@ -718,13 +718,13 @@ namespace IxsaVo.Controls
                     table.SpacingAfter = 0;
                     table.DefaultCell.Padding = 2;
                     table.DefaultCell.Border = PdfPCell.TOP_BORDER | PdfPCell.BOTTOM_BORDER | PdfPCell.LEFT_BORDER | PdfPCell.RIGHT_BORDER;
-                    table.DefaultCell.BorderColor = BaseColor.GRAY;
+                    table.DefaultCell.BorderColor = BaseColor.Gray;
 
                     // Header row
                     foreach (DataGridViewColumn col in columnsToExport)
                     {
                         var headerText = col.HeaderText;
-                        Font headerFont = FontFactory.GetFont("Helvetica-Bold", 8, BaseColor.WHITE);
+                        Font headerFont = FontFactory.GetFont("Helvetica-Bold", 8, BaseColor.White);
                         PdfPCell cell = new PdfPCell(new Phrase(headerText, headerFont));
                         cell.BackgroundColor = new BaseColor(15, 31, 153);
                         cell.Padding = 3;

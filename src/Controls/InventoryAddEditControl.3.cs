@@ -1,9 +1,6 @@
 using AutoUpdaterDotNET;
 using IxsaVo.Common;
 using IxsaVo.Model;
-using IxsaVo.Model.Api;
-using IxsaVo.Rest;
-using IxsaVo.Service;
 using Newtonsoft.Json;
 using System;
 using System.ComponentModel;

@@ -1,6 +1,5 @@
 using IxsaVo.Common;
 using IxsaVo.DAL;
-using IxsaVo.DiscrepancyDataSetTableAdapters;
 using IxsaVo.DosDesktopApp;
 using IxsaVo.Model;
 using IxsaVo.RequestModel;

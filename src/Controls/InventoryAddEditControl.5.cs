@@ -1,6 +1,4 @@
 using IxsaVo.ComboBoxesHelper;
-using IxsaVo.Dialogs;
-using IxsaVo.Helpers;
 using IxsaVo.Model;
 using System;
 using System.ComponentModel;

@@ -57,7 +57,6 @@ namespace IxsaVo.Controls
         public static int _inspectionPromptId;
         public static int _minspectionPromptId;
 
-        public delegate void UpdateDelegate(Inspection_ItemsModel _editItemInventoryModel);
         public event UpdateDelegate loadItemInventoryGridDataEventHandler;
         InspectionCondition inspectionConditionDAL = new InspectionCondition();
         Inspector _inspector = new Inspector();

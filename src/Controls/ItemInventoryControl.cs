@@ -642,7 +642,7 @@ namespace IxsaVo.Controls
                     headerTable.SpacingAfter = 0f;
                     headerTable.DefaultCell.Padding = 2;
                     headerTable.DefaultCell.Border = Rectangle.BOX;
-                    headerTable.DefaultCell.BorderColor = BaseColor.GRAY;
+                    headerTable.DefaultCell.BorderColor = BaseColor.Gray;
 
                     string logoUrl = orglogoUrl;
                     iTextSharp.text.Image logo = null;
@@ -670,7 +670,7 @@ namespace IxsaVo.Controls
                         : new PdfPCell(new Phrase("Logo Not Found"));
 
                     logoCell.Border = Rectangle.BOX;
-                    logoCell.BorderColor = BaseColor.GRAY;
+                    logoCell.BorderColor = BaseColor.Gray;
                     logoCell.HorizontalAlignment = Element.ALIGN_LEFT;
                     logoCell.PaddingTop = 8f;        // ⬇ increase height from top
                     logoCell.PaddingLeft = 12f;  // ➡ move logo right inside cell
@@ -682,7 +682,7 @@ namespace IxsaVo.Controls
                         new Phrase("ITEM INVENTORY REPORT", FontFactory.GetFont("Helvetica-Bold", 18))
                     );
                     titleCell.Border = Rectangle.BOX;
-                    titleCell.BorderColor = BaseColor.GRAY;
+                    titleCell.BorderColor = BaseColor.Gray;
                     titleCell.HorizontalAlignment = Element.ALIGN_CENTER;
                     titleCell.VerticalAlignment = Element.ALIGN_MIDDLE;
                     headerTable.AddCell(titleCell);
@@ -693,7 +693,7 @@ namespace IxsaVo.Controls
                         FontFactory.GetFont("Helvetica", 8))
                     );
                     dateCell.Border = Rectangle.BOX;
-                    dateCell.BorderColor = BaseColor.GRAY;
+                    dateCell.BorderColor = BaseColor.Gray;
                     dateCell.HorizontalAlignment = Element.ALIGN_CENTER;
                     dateCell.VerticalAlignment = Element.ALIGN_MIDDLE;
                     headerTable.AddCell(dateCell);
@@ -711,7 +711,7 @@ namespace IxsaVo.Controls
                     detailsTable.SpacingAfter = 0f;
                     detailsTable.DefaultCell.Padding = 2;
                     detailsTable.DefaultCell.Border = Rectangle.BOX;
-                    detailsTable.DefaultCell.BorderColor = BaseColor.GRAY;
+                    detailsTable.DefaultCell.BorderColor = BaseColor.Gray;
 
                     // Fonts
                     var boldFont = FontFactory.GetFont("Helvetica-Bold", 10);
@@ -721,7 +721,7 @@ namespace IxsaVo.Controls
                     {
                         PdfPCell cell = new PdfPCell(new Phrase(text, boldFont));
                         cell.Border = Rectangle.BOX;
-                        cell.BorderColor = BaseColor.GRAY;
+                        cell.BorderColor = BaseColor.Gray;
                         cell.Padding = 2;
                         return cell;
                     }
@@ -730,7 +730,7 @@ namespace IxsaVo.Controls
                     {
                         PdfPCell cell = new PdfPCell(new Phrase(text, normalFont));
                         cell.Border = Rectangle.BOX;
-                        cell.BorderColor = BaseColor.GRAY;
+                        cell.BorderColor = BaseColor.Gray;
                         cell.Padding = 2;
                         return cell;
                     }
@@ -788,11 +788,11 @@ namespace IxsaVo.Controls
                     table.SpacingAfter = 0f;
                     table.DefaultCell.Padding = 2;
                     table.DefaultCell.Border = Rectangle.BOX;
-                    table.DefaultCell.BorderColor = BaseColor.GRAY;
+                    table.DefaultCell.BorderColor = BaseColor.Gray;
                     
                     foreach (var col in cols)
                     {
-                        Font hf = FontFactory.GetFont("Helvetica-Bold", 8, BaseColor.WHITE);
+                        Font hf = FontFactory.GetFont("Helvetica-Bold", 8, BaseColor.White);
                         PdfPCell hc = new PdfPCell(new Phrase(col.HeaderText, hf));
                         // Header cells are filled by hand, so the table's DefaultCell settings do
                         // not apply to them.

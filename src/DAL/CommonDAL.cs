@@ -394,8 +394,7 @@ namespace IxsaVo.DAL
         }
 
         /// <summary>
-        /// Looks up AreaId in Inspection_Zones by mAreaId. Because many zones may carry the same
-        /// area, the first matching row decides the result. Returns 0 when nothing matches.
+        /// Looks up AreaId in Inspection_Areas by mAreaId. Returns 0 when nothing matches.
         /// </summary>
         public static int GetAreaIdByPK(int mAreaId)
         {
@@ -405,7 +404,7 @@ namespace IxsaVo.DAL
             {
                 using (SQLiteConnection conn = new SQLiteConnection(Connections.GetSqliteConnection()))
                 {
-                    string query = "SELECT AreaId FROM Inspection_Zones WHERE mAreaId = @mAreaId";
+                    string query = "SELECT AreaId FROM Inspection_Areas WHERE mAreaId = @mAreaId";
 
                     using (SQLiteCommand cmd = new SQLiteCommand(query, conn))
                     {

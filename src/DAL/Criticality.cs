@@ -130,7 +130,7 @@ namespace IxsaVo.DAL
             DataSet ds = new DataSet();
             try
             {
-                CriticalityListResponse serverResponse = DOSApi.Execute<CriticalityListResponse>(CommonMethods.GET_CRITICALITY_LIST, RestSharp.Method.Get, "", null);
+                CriticalityListResponse serverResponse = DOSApi.Execute<CriticalityListResponse>(CommonMethods.GET_CRITICALITY_LIST, RestSharp.Method.GET, "", null);
                 if (serverResponse.Success)
                 {
                     response = serverResponse;

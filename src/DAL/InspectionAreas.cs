@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
 using System.Linq;
-using System.Windows.Documents;
 using System.Windows.Forms;
 
 namespace IxsaVo.DAL
@@ -492,7 +491,7 @@ namespace IxsaVo.DAL
                                     List<SQLiteParameter> paramList = new List<SQLiteParameter>();
 
                                     paramList.Add(new SQLiteParameter("@ID", Convert.ToInt32(syncObj.EntityId)));
-                                    paramList.Add(new SQLiteParameter("@SyncID", Convert.ToInt32(syncObj.SyncId)));
+                                    paramList.Add(new SQLiteParameter("@SyncId", Convert.ToInt32(syncObj.SyncId)));
                                     paramList.Add(new SQLiteParameter("@LocalFKId", Convert.ToInt32(syncObj.LocalFKId)));
                                     SQLiteParameter[] paramArray = paramList.ToArray();
                                     cmd.CommandText = @"

@@ -454,7 +454,7 @@ namespace IxsaVo.DAL
                                 {
                                     List<SQLiteParameter> objSqlParameter = new List<SQLiteParameter>();
                                     objSqlParameter.Add(new SQLiteParameter("@ID", Convert.ToInt32(result.EntityId)));
-                                    objSqlParameter.Add(new SQLiteParameter("@SyncID", Convert.ToInt32(result.SyncId)));
+                                    objSqlParameter.Add(new SQLiteParameter("@SyncId", Convert.ToInt32(result.SyncId)));
                                     objSqlParameter.Add(new SQLiteParameter("@LocalFKId", Convert.ToInt32(result.LocalFKId)));
 
                                     SQLiteParameter[] sqlParam = objSqlParameter.ToArray();

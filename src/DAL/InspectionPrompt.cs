@@ -792,7 +792,7 @@ namespace IxsaVo.DAL
                                     // Every id is passed through Convert.ToInt32, so a value it
                                     // cannot read throws and ends the whole batch with -1.
                                     parameters.Add(new SQLiteParameter("@ID", Convert.ToInt32(resItem.EntityId)));
-                                    parameters.Add(new SQLiteParameter("@SyncID", Convert.ToInt32(resItem.SyncId)));
+                                    parameters.Add(new SQLiteParameter("@SyncId", Convert.ToInt32(resItem.SyncId)));
                                     parameters.Add(new SQLiteParameter("@LocalFKId", Convert.ToInt32(resItem.LocalFKId)));
                                     parameters.Add(new SQLiteParameter("@LocalFKId1", Convert.ToInt32(resItem.LocalFKId1)));
                                     parameters.Add(new SQLiteParameter("@LocalFKId2", Convert.ToInt32(resItem.LocalFKId2)));

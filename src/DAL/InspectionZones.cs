@@ -10,7 +10,6 @@
 using IxsaVo.Common;
 using IxsaVo.Model;
 using IxsaVo.RequestModel;
-using IxsaVo.UIUtility;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -73,7 +72,7 @@ namespace IxsaVo.DAL
                                         lcSqlCmd = @"INSERT INTO Inspection_Zones
                                                                         (ZoneID ,ZoneName, Zoneorder,RigID, CreatedOn ,ModifiedOn
                                                                         ,CreatedBy  ,ModifiedBy ,SyncId,IsSynced)
-                                                           VALUES (@ZoneID ,@ZoneName ,@Zoneorder, @RigID ,@CreatedOn ,@ModifiedOn
+                                                           VALUES (@ZoneID ,@ZoneName ,@ZoneOrder, @RigID ,@CreatedOn ,@ModifiedOn
                                                                         ,@CreatedBy  ,@ModifiedBy  ,@SyncId,@IsSynced)";
 
                                         // Creation fields are bound only on the insert path,
@@ -85,7 +84,7 @@ namespace IxsaVo.DAL
 
                                 parameters.Add(new SQLiteParameter("@ZoneID", model.ZoneID));
                                 parameters.Add(new SQLiteParameter("@ZoneName", model.ZoneName.Trim()));
-                                parameters.Add(new SQLiteParameter("@Zoneorder", model.ZoneOrder));
+                                parameters.Add(new SQLiteParameter("@ZoneOrder", model.ZoneOrder));
                                 parameters.Add(new SQLiteParameter("@RigID", model.RigID));
                                 parameters.Add(new SQLiteParameter("@ModifiedOn", model.ModifiedOn));
                                 parameters.Add(new SQLiteParameter("@ModifiedBy", model.ModifiedById));
@@ -481,7 +480,7 @@ namespace IxsaVo.DAL
                                 {
                                     List<SQLiteParameter> parameters = new List<SQLiteParameter>();
                                     parameters.Add(new SQLiteParameter("@ZoneID", Convert.ToInt32(model.EntityId)));
-                                    parameters.Add(new SQLiteParameter("@SyncID", Convert.ToInt32(model.SyncId)));
+                                    parameters.Add(new SQLiteParameter("@SyncId", Convert.ToInt32(model.SyncId)));
                                     SQLiteParameter[] _params = parameters.ToArray();
 
                                     lcSqlCmd = @"

@@ -457,7 +457,7 @@ namespace IxsaVo.DAL
                                     // That aborts the loop, rolls back the whole batch, and
                                     // returns -1.
                                     list.Add(new SQLiteParameter("@ID", Convert.ToInt32(item.EntityId)));
-                                    list.Add(new SQLiteParameter("@SyncID", Convert.ToInt32(item.SyncId)));
+                                    list.Add(new SQLiteParameter("@SyncId", Convert.ToInt32(item.SyncId)));
 
                                     SQLiteParameter[] parameters = list.ToArray();
                                     cmd.CommandText = @"

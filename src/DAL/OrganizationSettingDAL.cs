@@ -227,7 +227,7 @@ namespace IxsaVo.DAL
             }
             catch (Exception ex)
             {
-                System.Windows.MessageBox.Show("Error fetching logo URL: " + ex.Message);
+                System.Windows.Forms.MessageBox.Show("Error fetching logo URL: " + ex.Message);
             }
 
             return logoUrl;

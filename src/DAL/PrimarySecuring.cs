@@ -417,7 +417,7 @@ namespace IxsaVo.DAL
                                     // EntityId and SyncId must parse as whole numbers; otherwise
                                     // the whole batch rolls back and -1 is returned.
                                     param.Add(new SQLiteParameter("@ID", Convert.ToInt32(model.EntityId)));
-                                    param.Add(new SQLiteParameter("@SyncID", Convert.ToInt32(model.SyncId)));
+                                    param.Add(new SQLiteParameter("@SyncId", Convert.ToInt32(model.SyncId)));
                                     SQLiteParameter[] parms = param.ToArray();
                                     cmd.CommandText = @"
                                                                             Update

@@ -497,7 +497,7 @@ namespace IxsaVo.DAL
                                     // Both ids go through Convert.ToInt32, so a non-numeric value
                                     // throws and the whole list is left uncommitted.
                                     para.Add(new SQLiteParameter("@ID", Convert.ToInt32(syncResult.EntityId)));
-                                    para.Add(new SQLiteParameter("@SyncID", Convert.ToInt32(syncResult.SyncId)));
+                                    para.Add(new SQLiteParameter("@SyncId", Convert.ToInt32(syncResult.SyncId)));
 
                                     var mypara = para.ToArray();
 

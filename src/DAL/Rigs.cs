@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
-using IxsaVo.Constants;
 using System.Data.SQLite;
 
 

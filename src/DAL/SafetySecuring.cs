@@ -455,7 +455,7 @@ namespace IxsaVo.DAL
                                     // non-numeric value throws and the whole batch returns -1
                                     // without committing.
                                     lst.Add(new SQLiteParameter("@ID", Convert.ToInt32(model.EntityId)));
-                                    lst.Add(new SQLiteParameter("@SyncID", Convert.ToInt32(model.SyncId)));
+                                    lst.Add(new SQLiteParameter("@SyncId", Convert.ToInt32(model.SyncId)));
                                     SQLiteParameter[] parameterList = lst.ToArray();
                                     // The SSId = 0 condition leaves rows that already have a
                                     // server id unchanged, so applying the same results twice

@@ -382,7 +382,7 @@ namespace IxsaVo.DAL
                                     // EntityId and SyncId must be numeric text. A non-numeric
                                     // value throws and rolls back the whole batch with -1.
                                     para.Add(new SQLiteParameter("@ID", Convert.ToInt32(model.EntityId)));
-                                    para.Add(new SQLiteParameter("@SyncID", Convert.ToInt32(model.SyncId)));
+                                    para.Add(new SQLiteParameter("@SyncId", Convert.ToInt32(model.SyncId)));
                                     SQLiteParameter[] param = para.ToArray();
 
                                     // The Id = 0 condition makes the update apply once. A row that

@@ -265,7 +265,7 @@ namespace IxsaVo.DAL
                                                               ItemtypeID = @ItemtypeID,mItemtypeID = @mItemtypeID , ModifiedOn = @ModifiedOn ,
                                                               ModifiedBy = @ModifiedBy, IsUpdated = 1
                                                             WHERE  mStandardId  = @mStandardId";
-                                    paramList.Add(new SQLiteParameter("@mStandardID", model.mStandardID));
+                                    paramList.Add(new SQLiteParameter("@mStandardId", model.mStandardID));
 
                                 }
                                 else
@@ -644,7 +644,7 @@ namespace IxsaVo.DAL
                                     // Every id is converted to int, so a non-numeric EntityId or
                                     // SyncId throws and the whole batch is rolled back.
                                     prms.Add(new SQLiteParameter("@ID", Convert.ToInt32(res.EntityId)));
-                                    prms.Add(new SQLiteParameter("@SyncID", Convert.ToInt32(res.SyncId)));
+                                    prms.Add(new SQLiteParameter("@SyncId", Convert.ToInt32(res.SyncId)));
                                     prms.Add(new SQLiteParameter("@LocalFKId", Convert.ToInt32(res.LocalFKId)));
                                     prms.Add(new SQLiteParameter("@LocalFKId1", Convert.ToInt32(res.LocalFKId1)));
                                     SQLiteParameter[] param = prms.ToArray();

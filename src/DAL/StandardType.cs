@@ -165,7 +165,7 @@ namespace IxsaVo.DAL
                                                               StandardName = @StandardName ,  CurrentInspection = @CurrentInspection ,
                                                               ModifiedOn = @ModifiedOn , ModifiedBy = @ModifiedBy, IsUpdated = 1, SyncId = @SyncId
                                                            WHERE  mStandardId  = @mStandardId";
-                                    parametersList.Add(new SQLiteParameter("@mStandardID", model.mStandardID));
+                                    parametersList.Add(new SQLiteParameter("@mStandardId", model.mStandardID));
                                 }
                                 else
                                 {
@@ -475,7 +475,7 @@ namespace IxsaVo.DAL
                                 {
                                     var parametersList = new List<SQLiteParameter>();
                                     parametersList.Add(new SQLiteParameter("@ID", Convert.ToInt32(result.EntityId)));
-                                    parametersList.Add(new SQLiteParameter("@SyncID", Convert.ToInt32(result.SyncId)));
+                                    parametersList.Add(new SQLiteParameter("@SyncId", Convert.ToInt32(result.SyncId)));
                                     var parameters = parametersList.ToArray();
                                     // Only rows still waiting for a server id (StandardId = 0)
                                     // with the matching SyncId take the server's EntityId. Synced

@@ -2,7 +2,6 @@ using IxsaVo.DAL;
 using System.Data.SqlTypes;
 using System.Web.UI;
 using IxsaVo;
-using IxsaVo.Services;
 
 namespace IxsaVo.Model
 {

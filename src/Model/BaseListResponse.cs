@@ -1,4 +1,3 @@
-using IxsaVo.Helper;
 
 namespace IxsaVo.Model
 {

@@ -1,4 +1,3 @@
-using IxsaVo.controls;
 
 namespace IxsaVo.Model
 {

@@ -26,6 +26,7 @@ namespace IxsaVo.Model
         public static int rigId { get; set; }
         public static int jobNo { get; set; }
         public static int clientId { get; set; }
+        public static int inspectorId { get; set; }
 
         // JSON 3.0: Session tracking
         public static int fetchSessionId { get; set; }

@@ -42,6 +42,7 @@ namespace IxsaVo.Model
         /// </summary>
         public int? ItemId { get; set; }
         public int mItemId { get; set; }
+        public int? InspectorId { get; set; }
         public string ItemName { get; set; }
 
         public string ReferenceNo { get; set; }
@@ -746,6 +747,7 @@ namespace IxsaVo.Model
         public List<UserRole> UserRoles { get; set; }
         public bool IsActiveForMobile { get; set; }
         public bool IsActiveForPortal { get; set; }
+        public int InspectorId { get; set; }
     }
 }
 
