@@ -504,7 +504,7 @@ namespace IxsaVo.DAL
         }
 
         /// <summary>
-        /// Maps an mSID to the local Id in SafetySecuring. Returns 0 when there is no match or the
+        /// Maps an mSID to the server SSId in SafetySecuring. Returns 0 when there is no match or the
         /// read fails.
         /// </summary>
         public static int GetSIdByPK(int mSID)
@@ -515,7 +515,7 @@ namespace IxsaVo.DAL
             {
                 using (SQLiteConnection conn = new SQLiteConnection(Connections.GetSqliteConnection()))
                 {
-                    string query = "SELECT Id FROM SafetySecuring WHERE mSID = @mSID";
+                    string query = "SELECT SSId FROM SafetySecuring WHERE mSID = @mSID";
 
                     using (SQLiteCommand cmd = new SQLiteCommand(query, conn))
                     {
@@ -526,7 +526,7 @@ namespace IxsaVo.DAL
                         {
                             if (reader.Read())
                             {
-                                id = Convert.ToInt32(reader["Id"]);
+                                id = Convert.ToInt32(reader["SSId"]);
                             }
                         }
                     }

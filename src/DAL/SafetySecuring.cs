@@ -451,7 +451,7 @@ namespace IxsaVo.DAL
                                 {
                                     var lst = new List<SQLiteParameter>();
                                     // EntityId is the server's id and SyncId is matched against
-                                    // the local Id column; both are converted to Int32, so a
+                                    // the SyncId column; both are converted to Int32, so a
                                     // non-numeric value throws and the whole batch returns -1
                                     // without committing.
                                     lst.Add(new SQLiteParameter("@ID", Convert.ToInt32(model.EntityId)));
@@ -465,7 +465,7 @@ namespace IxsaVo.DAL
                                                                                SafetySecuring
                                                                               Set
                                                                                 SSId = @ID
-                                                                             where ID = @SyncId and SSId = 0;";
+                                                                             where SyncId = @SyncId and SSId = 0;";
 
                                     if (parameterList == null || parameterList.Length == 0)
                                     {
