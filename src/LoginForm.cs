@@ -108,7 +108,6 @@ namespace IxsaVo
                         GetLoginParameter.SystemUser = user;
                         GetLoginParameter.UserId = user.Id;
                         FetchDataParam.inspectorId = user.InspectorId;
-                        txtPassword.Text = "";
                         OpenMainForm();
                     }
                 }

@@ -167,6 +167,7 @@ namespace IxsaVo
         private void ClearAllDataAndSession()
         {
 
+            CommonAppServices.InspJobsHub?.Stop();
             _obj.LoginClearSession();
             _inspector.DeleteInspectorToSqlite();
             _rig.DeleteRigToSqlite();
@@ -1035,6 +1036,11 @@ namespace IxsaVo
             notifPanel = new IxsaVo.Controls.NotificationPanel();
             this.Controls.Add(notifPanel);
             notifPanel.NotificationClicked += MsgClicked;
+
+            // Job notifications from other inspectors; without a reachable hub the program goes on without them.
+            CommonAppServices.InspJobsHub = new InspectionJobsHub();
+            CommonAppServices.InspJobsHub.OnNotificationReceived += JobsHub_OnNotificationReceived;
+            Task.Run(() => CommonAppServices.InspJobsHub.Start());
 
 
             // The update banner is shown only when a newer version was detected before the form
