@@ -118,7 +118,7 @@ namespace IxsaVo.Controls
             RopeAceescheckBox.Checked = _editItemInventoryModel.RopeAccessRequired;
             DynamicAcesscheckBox.Checked = _editItemInventoryModel.DynamicDropAccess;
             canbeRemovedcheckBox.Checked = _editItemInventoryModel.CanItemBeRemoved;
-            FrequencytextBox.Text = _editItemInventoryModel.InspectionFrequency.ToString();
+            FrequencytextBox.Text = _editItemInventoryModel.InspectionFrequency?.ToShortDateString();
 
             if (_editItemInventoryModel.PrimaryRetention != null)
             {

@@ -282,9 +282,9 @@ namespace IxsaVo.Controls
                     }
                 }
             }
-            else
+            else if (!_reloadingOptions)
             {
-                GetItemTypeOptionSetToSqlite();
+                ReloadOptions(GetItemTypeOptionSetToSqlite);
             }
         }
 
@@ -793,9 +793,9 @@ namespace IxsaVo.Controls
                 int zoneID = Convert.ToInt32(ZonecomboBox.SelectedValue); // Use Convert.ToInt32 to handle potential nulls
                 GetAreaOptionSetToSqlite(zoneID);
             }
-            else
+            else if (!_reloadingOptions)
             {
-                GetZoneOptionSetToSqlite();
+                ReloadOptions(GetZoneOptionSetToSqlite);
             }
         }
 

@@ -350,9 +350,9 @@ namespace IxsaVo.Controls
                 int setScurId = Convert.ToInt32(this.primaryRetCombBox.SelectedValue);
                 GetPromptsToSqlite(itemid, setScurId, 0, 0);
             }
-            else
+            else if (!_reloadingOptions)
             {
-                GetPrimarySecuringOptionSetToSqlite();
+                ReloadOptions(GetPrimarySecuringOptionSetToSqlite);
             }
         }
         private void secondaryRetComBox_SelectedIndexChanged(object sender, EventArgs e)
@@ -366,9 +366,9 @@ namespace IxsaVo.Controls
                 int reteionOptionId = Convert.ToInt32(this.secondaryRetComBox.SelectedValue);
                 GetPromptsToSqlite(itemid, setScurId, reteionOptionId, 0);
             }
-            else
+            else if (!_reloadingOptions)
             {
-                GetSecondarySecuringOptionSetToSqlite();
+                ReloadOptions(GetSecondarySecuringOptionSetToSqlite);
             }
         }
         private void safetyComBox_SelectedIndexChanged(object sender, EventArgs e)
@@ -384,9 +384,9 @@ namespace IxsaVo.Controls
                 int safetyOptionId = Convert.ToInt32(this.safetyComBox.SelectedValue);
                 GetPromptsToSqlite(itemid, setScurId, reteionOptionId, safetyOptionId);
             }
-            else
+            else if (!_reloadingOptions)
             {
-                GetSafetySecurings();
+                ReloadOptions(GetSafetySecurings);
             }
         }
 

@@ -607,17 +607,36 @@ namespace IxsaVo.Controls
                 // The box is found by its window title alone, so the tick closes the first
                 // top-level window whose title equals the caption. If the user has already closed
                 // the box, no window is found and nothing is sent.
-                IntPtr messageBoxHandle = FindWindow(null, caption);
-                if (messageBoxHandle != IntPtr.Zero)
+                // Where user32.dll has no FindWindow (Linux under Mono) the box waits for OK.
+                try
                 {
-                    SendMessage(messageBoxHandle, WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
+                    IntPtr messageBoxHandle = FindWindow(null, caption);
+                    if (messageBoxHandle != IntPtr.Zero)
+                    {
+                        SendMessage(messageBoxHandle, WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
+                    }
                 }
+                catch (EntryPointNotFoundException) { }
+                catch (DllNotFoundException) { }
                 // Stopped after the first tick whether or not a window was found, so the close is
                 // attempted only once, one timeout after the box opens (for example 2000 ms).
                 timer.Stop();
             };
             timer.Start();
             MessageBox.Show(text, caption);
+        }
+
+        /// <summary>
+        /// Mono raises SelectedIndexChanged again while a combo's DataSource is being replaced,
+        /// where Windows Forms ignores a DataSource change made inside that event; a handler that
+        /// reloads its own list through here therefore reloads it once instead of endlessly.
+        /// </summary>
+        private bool _reloadingOptions;
+        private void ReloadOptions(Action reload)
+        {
+            _reloadingOptions = true;
+            try { reload(); }
+            finally { _reloadingOptions = false; }
         }
 
         /// <summary>
@@ -632,10 +651,10 @@ namespace IxsaVo.Controls
                 var areaId = Convert.ToInt32(AreacomboBox.SelectedValue);
                 GetLevelOptionSetToSqlite(areaId);
             }
-            else
+            else if (!_reloadingOptions)
             {
                 var zoneId = Convert.ToInt32(ZonecomboBox.SelectedValue);//Get area from mZone id bc it is the drop down of grid not api
-                GetAreaOptionSetToSqlite(zoneId);
+                ReloadOptions(() => GetAreaOptionSetToSqlite(zoneId));
             }
         }
 
