@@ -1658,6 +1658,8 @@ namespace IxsaVo
                     CriticalityListResponse criticalityLists = new Criticality().Fetch();
 
                     InspectionConditionListResponse inspectionConditionListResponse = new InspectionCondition().Fetch();
+                    // The organisation name and the logo URL the PDF report headers read.
+                    new OrganizationSettingDAL().Fetch();
                     ClientsListResponse clientsListResponse = _client.GetClients(GetLoginParameter.UserId, 1, 10000, 0);
                     RigsListResponse rigsListResponse = _rig.GetRigs(GetLoginParameter.UserId, 1, 10000, 0);
                     JobsListResponse jobsListResponse = _Jobs.GetActiveJobs(GetLoginParameter.UserId, 1, 10000);
