@@ -178,7 +178,9 @@ namespace IxsaVo
                             progress.SetProgress(e.ProgressPercentage, $"Downloading update... {e.ProgressPercentage}%");
                             Application.DoEvents();
                         };
-                        wc.DownloadFile(new Uri(args.DownloadURL), fp);
+                        var download = wc.DownloadFileTaskAsync(new Uri(args.DownloadURL), fp);
+                        while (!download.IsCompleted) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+                        download.GetAwaiter().GetResult();
                     }
                     if (!InstallerMatchesChecksum(fp, args.CheckSum))
                     {
