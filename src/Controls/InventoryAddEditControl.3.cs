@@ -530,9 +530,6 @@ namespace IxsaVo.Controls
                         dataGridViewRow.Cells["Results"].Value = inspectionResult.Results;
                         ConditionCombox.Text = "Fail";
 
-                        // The save, the corrective-action dialog and the condition update below
-                        // all run only when mInspectionResultId is not 1.
-                        if (mInspectionResultId != 1)
                         {
                             mInspectionResultId = _inspRes.AddUpdateInspectionResultsSqlite(inspectionResult);
                             if (mInspectionResultId > 0)
