@@ -210,9 +210,9 @@ namespace IxsaVo.Controls
                             DialogResult result = form.ShowDialog();
                             if (result == DialogResult.OK)
                             {
-                                // A missing ItemID comes back as null and is passed on as 0, so
-                                // the open-action check and the condition update then target item
-                                // 0.
+                                // The item's local mItemID; a missing one comes back as null and
+                                // is passed on as 0, so the open-action check and the condition
+                                // update then target item 0.
                                 int? itemId = GetItemIdByCarId(_mCarId);
                                 // Open means Status = 1. With no open action left, the user may
                                 // set the item back to Pass. With any open action left, the item
@@ -311,7 +311,7 @@ namespace IxsaVo.Controls
 
         private void UpdateCondition(int itemId)
         {
-            string query = "UPDATE Inspection_Items SET Condition = 'Pass' WHERE ItemId = @ItemId";
+            string query = "UPDATE Inspection_Items SET Condition = 'Pass' WHERE mItemId = @ItemId";
 
             using (var conn = new System.Data.SQLite.SQLiteConnection(Common.Connections.GetSqliteConnection()))
             {
@@ -325,7 +325,7 @@ namespace IxsaVo.Controls
 
         private void UpdateConditionToFail(int itemId)
         {
-            string query = "UPDATE Inspection_Items SET Condition = 'Fail' WHERE ItemId = @ItemId";
+            string query = "UPDATE Inspection_Items SET Condition = 'Fail' WHERE mItemId = @ItemId";
 
             using (var conn = new System.Data.SQLite.SQLiteConnection(Common.Connections.GetSqliteConnection()))
             {
@@ -342,7 +342,7 @@ namespace IxsaVo.Controls
         /// </summary>
         private bool CheckForOpenCorrectiveActions(int itemId)
         {
-            string query = "SELECT COUNT(*) FROM Corrective_Actions WHERE ItemID = @ItemId AND Status = 1";
+            string query = "SELECT COUNT(*) FROM Corrective_Actions WHERE mItemID = @ItemId AND Status = 1";
 
             using (var conn = new System.Data.SQLite.SQLiteConnection(Common.Connections.GetSqliteConnection()))
             {
@@ -356,13 +356,14 @@ namespace IxsaVo.Controls
         }
 
         /// <summary>
-        /// Returns null when no corrective action has this carID, when ItemID is NULL, or when the
-        /// query throws. The error only goes to the console.
+        /// Returns the local mItemID of the corrective action with this local mcarID; null when
+        /// there is none, when mItemID is NULL, or when the query throws. The error only goes to
+        /// the console.
         /// </summary>
         public int? GetItemIdByCarId(int carId)
         {
             int? itemId = null;
-            string query = "SELECT ItemID FROM Corrective_Actions WHERE carID = @carId";
+            string query = "SELECT mItemID FROM Corrective_Actions WHERE mcarID = @carId";
             try
             {
                 using (var conn = new System.Data.SQLite.SQLiteConnection(Common.Connections.GetSqliteConnection()))
