@@ -295,15 +295,19 @@ namespace IxsaVo.DAL
                             {
                                 if (Convert.ToInt32(dt.Rows[0]["IsExists"]) > 0)
                                 {
-                                    // Existing rows are updated by inspectionpromptID with
-                                    // IsUpdated = 1, so the change is queued for the next Sync.
+                                    // The rows the check found are updated with IsUpdated = 1,
+                                    // so the change is queued for the next Sync.
                                     sqlQuery = @"Update Item_Inspection_Prompt
                                                             SET
                                                              Prompt = @Prompt , Reference = @Reference ,
                                                              ItemTypeID = @ItemTypeID , ModifiedOn = @ModifiedOn,
                                                              ModifiedBy = @ModifiedBy, IsUpdated = 1,
                                                             PSid=@PSid, SCSId=@SCSId, SSId=@SSId
-                                                          WHERE  inspectionpromptID  = @inspectionpromptID";
+                                                          WHERE UPPER(TRIM(Prompt)) = UPPER(TRIM(@Prompt)) and
+                                                                ((mItemTypeID > 0 AND mItemTypeID = @mItemTypeID) OR
+                                                                 (mPSId > 0 and mPSId = @mPSid) OR
+                                                                 (mSCSId > 0 and mSCSId = @mSCSId) OR
+                                                                 (mSSId > 0 AND mSSId = @mSSId) )";
                                 }
                                 else
                                 {
