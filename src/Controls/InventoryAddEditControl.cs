@@ -482,9 +482,8 @@ namespace IxsaVo.Controls
                     _editItemInventoryModel.Saftey = safetyComBox.SelectedIndex <= 0 ? null : safetyComBox.GetItemText(safetyComBox.SelectedItem);
                     _editItemInventoryModel.Status = "Existing";
                     _editItemInventoryModel.InspectionFrequency = FrequencytextBox.Value;
-                    // When no condition is chosen, or index 0 is chosen, the condition defaults to
-                    // "Acceptable".
-                    if (ConditionCombox.SelectedIndex > 0)
+                    // When no condition is chosen, the condition defaults to "Acceptable".
+                    if (ConditionCombox.SelectedIndex >= 0)
                         _editItemInventoryModel.Condition = ConditionCombox.Text;
                     else _editItemInventoryModel.Condition = "Acceptable";
                     int itemId = _item.AddUpdateInspectionItemsSqlite(_editItemInventoryModel); //save item in database
