@@ -284,17 +284,7 @@ namespace IxsaVo.Common
         /// </summary>
         public static Image LoadImageFromFileWithoutLock(string path)
         {
-            try
-            {
-                if (!LocalImageExists(path)) return null;
-                using (var stream = new MemoryStream(File.ReadAllBytes(path)))
-                using (var image = Image.FromStream(stream))
-                    return new Bitmap(image);
-            }
-            catch (Exception)
-            {
-                return null;
-            }
+            return LocalImageExists(path) ? ImageFromBytes(() => File.ReadAllBytes(path)) : null;
         }
 
         /// <summary>
@@ -302,17 +292,24 @@ namespace IxsaVo.Common
         /// </summary>
         public static Image LoadImageForDisplay(string imageBase64, string localPath)
         {
-            if (!string.IsNullOrWhiteSpace(imageBase64))
+            Image image = string.IsNullOrWhiteSpace(imageBase64) ? null : ImageFromBytes(() => Convert.FromBase64String(imageBase64));
+            return image ?? LoadImageFromFileWithoutLock(localPath);
+        }
+
+        // A copy detached from its stream, so nothing stays open behind it; null when the bytes
+        // can't be read or decoded.
+        private static Image ImageFromBytes(Func<byte[]> read)
+        {
+            try
             {
-                try
-                {
-                    using (var stream = new MemoryStream(Convert.FromBase64String(imageBase64)))
-                    using (var image = Image.FromStream(stream))
-                        return new Bitmap(image);
-                }
-                catch (Exception) { }
+                using (var stream = new MemoryStream(read()))
+                using (var image = Image.FromStream(stream))
+                    return new Bitmap(image);
             }
-            return LoadImageFromFileWithoutLock(localPath);
+            catch (Exception)
+            {
+                return null;
+            }
         }
 
         public static void ReplacePictureBoxImage(PictureBox pictureBox, Image image)
