@@ -15,7 +15,7 @@ namespace IxsaVo
     /// checklist. Each grid row is one inspection prompt: its text, a reference and, optionally,
     /// the primary, secondary and safety securing it also applies to. The item type goes through
     /// DAL.ItemType and new prompts through DAL.InspectionPrompt; everything is saved offline and
-    /// reaches the server with the next sync.
+    /// sent at once when online, else with the next sync.
     /// </summary>
     public class InspectionPromptsAddForm : Form
     {
@@ -216,6 +216,13 @@ namespace IxsaVo
                         }
                     }
                     _prompts.AcceptChanges();
+                    // Sent at once when online, as AddItemType does, so the item type has its
+                    // server id before a standard or an item refers to it.
+                    if (InternetConnection.CheckForInternetConnection())
+                    {
+                        _it.Sync(ItemType.GetUnSyncItemTypes().Where(t => t.mItemTypeID == mItemTypeID).ToList());
+                        _prompt.Sync(InspectionPrompt.GetUnSyncInspectionPrompts().Where(p => p.mItemTypeID == mItemTypeID).ToList());
+                    }
                     MessageBox.Show("Saved Successfully ...");
                     this.Close();
                 }

@@ -3431,21 +3431,7 @@ namespace IxsaVo
             }
             else
             {
-                var control = new IxsaVo.Controls.NotificationItemControl()
-                {
-                    Title = "From " + fromInspectorId,
-                    Message = msg,
-                    TimeText = DateTime.Now.ToShortTimeString(),
-                    Icon = SystemIcons.Information.ToBitmap()
-                 };
-                control.OnNotificationClick += (s, e) =>
-                {
-                    MessageBox.Show(msg, "Job Update", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                };
-
-                notificationItemControl1.Controls.Add(control);
-                lblBadge.Text = notificationItemControl1.Controls.Count.ToString();
-
+                AddNotification("From " + fromInspectorId, msg);
             }
         }
 

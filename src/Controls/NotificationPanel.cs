@@ -1,12 +1,15 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace IxsaVo.Controls
 {
     /// <summary>
-    /// A scrollable list of notifications, newest on top. A click on an item raises
-    /// NotificationClicked with that item as the sender.
+    /// A scrollable list of notifications, newest on top, shown over its parent's content at the
+    /// top right, below the parent's controls docked at the top, while it holds notifications. A
+    /// click on an item raises NotificationClicked with that item as the sender; the read item
+    /// then leaves the list.
     /// </summary>
     public class NotificationPanel : UserControl
     {
@@ -28,11 +31,24 @@ namespace IxsaVo.Controls
             item.OnNotificationClick += Item_OnNotificationClick;
             pnlItems.Controls.Add(item);
             pnlItems.ScrollControlIntoView(item);
+            if (Parent != null)
+            {
+                int top = Parent.Controls.Cast<Control>()
+                    .Where(c => c != this && c.Visible && c.Dock == DockStyle.Top)
+                    .Select(c => c.Bottom).DefaultIfEmpty(0).Max();
+                Location = new Point(Parent.ClientSize.Width - Width, top);
+            }
+            Visible = true;
+            BringToFront();
         }
 
         private void Item_OnNotificationClick(object sender, EventArgs e)
         {
             NotificationClicked?.Invoke(sender, e);
+            var item = (Control)sender;
+            pnlItems.Controls.Remove(item);
+            BeginInvoke(new Action(item.Dispose));
+            Visible = pnlItems.Controls.Count > 0;
         }
 
         protected override void Dispose(bool disposing)
@@ -76,11 +92,13 @@ namespace IxsaVo.Controls
             // 
             // NotificationPanel
             // 
+            this.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             this.BorderStyle = BorderStyle.FixedSingle;
             this.Controls.Add(this.pnlItems);
             this.Controls.Add(this.lblHeader);
             this.Name = "NotificationPanel";
             this.Size = new Size(320, 400);
+            this.Visible = false;
             this.ResumeLayout(false);
         }
     }

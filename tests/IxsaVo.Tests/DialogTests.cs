@@ -81,7 +81,7 @@ namespace IxsaVo.Tests
         }
 
         [Fact]
-        public void PromptSetAddedWithItsItemTypeIsTheChecklistOfThatTypeAndSyncs()
+        public void PromptSetAddedWithItsItemTypeIsTheChecklistOfThatTypeAndIsSentAtOnce()
         {
             using (new ApiStub(TestDb.Fresh()))
             {
@@ -92,12 +92,19 @@ namespace IxsaVo.Tests
                 int mItemTypeId = Convert.ToInt32(new ItemType().GetList("Crane Hook").Rows[0]["mItemTypeID"]);
                 Assert.Equal(new[] { "Is the hook tagged?", "Is the latch intact?" },
                     new InspectionPrompt().GetPromptByItemTypeIdToSqlite(mItemTypeId, 0).Rows.Cast<DataRow>().Select(r => r["Prompt"].ToString()));
-
-                // The next sync (item types, then prompts, as the Sync button runs them) gives
-                // both prompts their server ids under the item type's server id.
-                new ItemType().Sync(ItemType.GetUnSyncItemTypes());
-                new InspectionPrompt().Sync(InspectionPrompt.GetUnSyncInspectionPrompts());
+                // Both prompts have their server ids under the item type's server id.
                 Assert.Equal(2, TestDb.Count("SELECT count(*) FROM Item_Inspection_Prompt p JOIN ItemType t ON t.mItemTypeID = p.mItemTypeID WHERE t.Name = 'Crane Hook' AND p.inspectionpromptID > 4 AND p.ItemTypeID = t.ItemTypeID AND t.ItemTypeID > 2"));
+
+                // A standard saved next for that item type reaches the server with its server id.
+                Ui.Show(new StandardAddEditForm(), f =>
+                {
+                    Ui.Select(f, "cboItemTypes", "Crane Hook");
+                    Ui.Select(f, "cboStandardTypes", "Drops Reliable Securing");
+                    Ui.Type(f, "txtName", "Hook latch standard");
+                    Ui.Click(f, "btnSave");
+                });
+                Assert.Equal((int)TestDb.Count("SELECT ItemTypeID FROM ItemType WHERE Name = 'Crane Hook'"),
+                    new Standard().GetStandards(1, 10000).Standards.Single(st => st.Name == "Hook latch standard").ItemtypeID);
             }
         }
 

@@ -1,4 +1,5 @@
 using IxsaVo.Common;
+using IxsaVo.Controls;
 using IxsaVo.DAL;
 using IxsaVo.Model;
 using System;
@@ -8,6 +9,7 @@ using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -106,6 +108,34 @@ namespace IxsaVo.Tests
             Assert.False(Directory.Exists(Path.Combine(_folder, "ImageCache", "Fetch", "Items")));
             Assert.False(main.Visible);
             Assert.Contains(Application.OpenForms.OfType<LoginForm>(), f => f.Visible);
+        }
+
+        [Fact]
+        public void JobNotificationsFromTheHubShowInThePanelAndLeaveItWhenRead()
+        {
+            MainForm main = LogIn("inspector1");
+            Assert.True(CommonAppServices.InspJobsHub.Start());
+            using (var client = new WebClient())
+            {
+                client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                client.UploadString(_api.BaseUrl + "api/Notifications/Send", "{\"FromInspectorId\":\"2\",\"Message\":\"Zone 3 re-opened\"}");
+                client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                client.UploadString(_api.BaseUrl + "api/Notifications/Send", "{\"FromInspectorId\":\"7\",\"Message\":\"Crane boom checked\"}");
+            }
+            var panel = (Control)Field(main, "notifPanel");
+            Control items = panel.Controls.Find("pnlItems", true)[0];
+            var badge = (Label)Field(main, "lblBadge");
+            var watch = Stopwatch.StartNew();
+            while (items.Controls.Count < 2 && watch.Elapsed < TimeSpan.FromSeconds(10)) { Application.DoEvents(); Thread.Sleep(20); }
+
+            Assert.True(panel.Visible && badge.Visible);
+            Assert.Equal("2", badge.Text);
+            Assert.Equal(new[] { "From 2", "From 7" }, items.Controls.Cast<NotificationItemControl>().Select(i => i.Title));
+            Click(items.Controls[0]); // answered OK
+
+            Assert.Equal("Clicked:\nFrom 2\nZone 3 re-opened", Assert.Single(_answerer.Messages));
+            Assert.Equal("1", badge.Text);
+            Assert.Equal("From 7", ((NotificationItemControl)Assert.Single(items.Controls.Cast<Control>())).Title);
         }
 
         [Fact]
