@@ -84,7 +84,11 @@ namespace IxsaVo.ComboBoxesHelper
             var currentItem = (OptionSet)comboBox.SelectedItem;
             var itemValue = currentItem.Value;
 
-            var textWidth = comboBox.CreateGraphics().MeasureString(itemValue, comboBox.Font).Width;
+            float textWidth;
+            using (var g = comboBox.CreateGraphics())
+            {
+                textWidth = g.MeasureString(itemValue, comboBox.Font).Width;
+            }
             // The tooltip shows only when the selected text is wider than the box, directly below
             // it.
             if (textWidth > comboBox.Width)
@@ -125,7 +129,8 @@ namespace IxsaVo.ComboBoxesHelper
                 originalItemList = cb.DataSource as List<OptionSet>;
             }
 
-            string searchText = cb.Text.ToLower();
+            string typedText = cb.Text;
+            string searchText = typedText.ToLower();
 
             // Picking the reset entry restores the full list and selects its first item.
             if (searchText == "-- select an item --".ToLower())
@@ -178,7 +183,7 @@ namespace IxsaVo.ComboBoxesHelper
 
                 // Rebinding replaces the typed text; putting it back with the caret at the end
                 // lets typing continue.
-                cb.Text = searchText;
+                cb.Text = typedText;
                 cb.SelectionStart = cb.Text.Length;
                 cb.SelectionLength = 0;
 
