@@ -711,10 +711,9 @@ namespace IxsaVo.Common
                 bool duplicate = false;
                 foreach (byte[] existing in list)
                 {
-                    // Two images count as duplicates when their length, first byte and last byte
-                    // all match. The full contents are not compared. A row keeps at most 8 images,
-                    // and later ones are dropped silently.
-                    if (existing.Length == item.Length && existing[0] == item[0] && existing[existing.Length - 1] == item[item.Length - 1])
+                    // Two images count as duplicates when their full contents match. A row keeps
+                    // at most 8 images, and later ones are dropped silently.
+                    if (existing.Length == item.Length && existing.SequenceEqual(item))
                     {
                         duplicate = true;
                         break;
