@@ -178,8 +178,11 @@ namespace IxsaVo.Common
             else if (areaId > 0)
             {
                 string levelError;
+                List<LevelChoice> knownLevels;
+                var knownCount = cache.LevelsByArea.TryGetValue(areaId, out knownLevels) && knownLevels != null ? knownLevels.Count : 0;
                 levelId = EnsureLevel(areaId, levelName, cache, createdLevels, out levelError);
                 if (levelId <= 0) problems.Add(levelError);
+                else if (knownCount > 1 && knownLevels.Count == knownCount) areasWithSeveralLevels.Add(areaId.ToString(CultureInfo.InvariantCulture));
             }
 
             if (string.IsNullOrWhiteSpace(Value(row, "control")))
@@ -296,10 +299,10 @@ namespace IxsaVo.Common
 
         private static string GuideMessage(ExcelInventoryRow row, string referenceNo, List<string> problems)
         {
-            var lines = new StringBuilder();
+            var lines = new StringBuilder(RowLabel(row) + ":");
             foreach (var problem in problems)
             {
-                if (lines.Length > 0) lines.AppendLine();
+                lines.AppendLine();
                 lines.Append("• ").Append(problem);
             }
             return lines.ToString();
