@@ -12,9 +12,13 @@ namespace IxsaVo.Common
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
-            GraphicsPath grPath = new GraphicsPath();
-            grPath.AddEllipse(0, 0, this.ClientSize.Width, this.ClientSize.Height);
-            this.Region = new Region(grPath);
+            using (GraphicsPath grPath = new GraphicsPath())
+            {
+                grPath.AddEllipse(0, 0, this.ClientSize.Width, this.ClientSize.Height);
+                Region oldRegion = this.Region;
+                this.Region = new Region(grPath);
+                if (oldRegion != null) oldRegion.Dispose();
+            }
             base.OnPaint(e);
         }
     }
