@@ -395,9 +395,8 @@ namespace IxsaVo.Controls
                 int zoneId = Convert.ToInt32(ZonecomboBox.SelectedValue);
                 int areaId = Convert.ToInt32(AreacomboBox.SelectedValue);
 
-                // Filters by the live text box, while FilterDataGrid and GetListForGrid pass
-                // _searchtext. That field is set only where it is declared, so changing zone or
-                // area drops the typed search text.
+                // Filters by the live text box, as FilterDataGrid does, while GetListForGrid passes
+                // _searchtext. That field is set only where it is declared.
                 DataTable dt = ca.GetList(SearchtextBox.Text, zoneId, areaId);
                 CorrectiveActionsDataGrid.DataSource = dt;
             }
@@ -450,7 +449,7 @@ namespace IxsaVo.Controls
 
         public void FilterDataGrid(int? zoneId, int? areaId)
         {
-            DataTable dt = ca.GetList(_searchtext, zoneId, areaId);
+            DataTable dt = ca.GetList(SearchtextBox.Text, zoneId, areaId);
             CorrectiveActionsDataGrid.DataSource = dt;
         }
 
