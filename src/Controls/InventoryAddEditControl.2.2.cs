@@ -303,10 +303,10 @@ namespace IxsaVo.Controls
                         if (r > 0)
                         {
                             // Removing the entry shifts every later picture down one index in the
-                            // list, while the slots keep their current images until ShowPictures
-                            // runs again.
+                            // list, so the slots are rebuilt with ShowPictures to match it again.
                             _ispM.Inspection_Item_Pictures.RemoveAt(picIndex);
                             ResetPictureBoxAndTextBox(picIndex);
+                            ShowPictures();
                             MessageBox.Show("Picture and its comment deleted successfully");
                         }
                         else
@@ -876,7 +876,9 @@ namespace IxsaVo.Controls
             }
             else
             {
+                itemTypecomboBox.SelectedIndexChanged -= itemTypecomboBox_SelectedIndexChanged;
                 GetItemTypeOptionSetToSqlite();
+                itemTypecomboBox.SelectedIndexChanged += itemTypecomboBox_SelectedIndexChanged;
             }
         }
         protected void loadItemInventoryGrid()
