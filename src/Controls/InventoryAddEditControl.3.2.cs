@@ -44,18 +44,18 @@ namespace IxsaVo.Controls
         }
 
         /// <summary>
-        /// Standard flat style lets the button cells show the back colours set by CellFormatting
+        /// Flat style lets the button cells show the back colours set by CellFormatting
         /// and ApplyButtonColors.
         /// </summary>
         private void SetupGridFormatting()
         {
-            // Use the standard flat style on the button columns (allows custom colors)
+            // Use the flat style on the button columns (allows custom colors)
             if (PromptdataGridView.Columns["Pass"] is DataGridViewButtonColumn passCol)
-                passCol.FlatStyle = FlatStyle.Standard;
+                passCol.FlatStyle = FlatStyle.Flat;
             if (PromptdataGridView.Columns["Fail"] is DataGridViewButtonColumn failCol)
-                failCol.FlatStyle = FlatStyle.Standard;
+                failCol.FlatStyle = FlatStyle.Flat;
             if (PromptdataGridView.Columns["Na"] is DataGridViewButtonColumn naCol)
-                naCol.FlatStyle = FlatStyle.Standard;
+                naCol.FlatStyle = FlatStyle.Flat;
         }
 
         // Handle custom cell painting for highlighted row
@@ -65,13 +65,13 @@ namespace IxsaVo.Controls
             // matches no row.
             if (e.RowIndex >= 0 && e.RowIndex == _highlightedRowIndex)
             {
+                e.Paint(e.CellBounds, DataGridViewPaintParts.All);
                 // Draw a border around the highlighted cell
                 using (Pen p = new Pen(Color.OrangeRed, 2))
                 {
                     e.Graphics.DrawRectangle(p, e.CellBounds.Left, e.CellBounds.Top, e.CellBounds.Width - 1, e.CellBounds.Height - 1);
                 }
-                // Default painting is skipped, so cells in the highlighted row show only the
-                // border and not their normal content.
+                // The normal content is painted first and the border is drawn over it.
                 e.Handled = true; // Prevent default painting
             }
         }
@@ -154,9 +154,8 @@ namespace IxsaVo.Controls
                                 // Immediate color for Pass
                                 ApplyButtonColors(currentRow, "Pass");
                                 // The user is asked for confirmation only when the prompt was
-                                // previously failed. The result is still set to Pass when the user
-                                // answers No; only the deletion of the corrective action is
-                                // skipped.
+                                // previously failed. Answering No leaves the prompt failed and
+                                // saves nothing.
                                 if (!string.IsNullOrEmpty(strResults) && strResults.ToLower().Trim() == "fail")
                                 {
                                     var userResponse = "A Corrective Action has been created for this Item Prompt. Selecting Pass will permanently delete the Corrective Action associated with this prompt. Do you want to continue?";
@@ -165,6 +164,11 @@ namespace IxsaVo.Controls
                                     if (result == DialogResult.Yes)
                                     {
                                         _inspRes.DeleteCorrectiveActionFromSQLLite(m_insp.mItemID, m_insp.mIns_res_ID);
+                                    }
+                                    else
+                                    {
+                                        ApplyButtonColors(currentRow, "Fail");
+                                        return;
                                     }
                                 }
                                 m_insp.Results = "Pass";
@@ -218,9 +222,9 @@ namespace IxsaVo.Controls
                                 m_insp.Results = "Fail";
                                 currentRow.Cells["Results"].Value = m_insp.Results;
                                 ConditionCombox.Text = "Fail";
-                                // The save and the corrective action dialog run only when
-                                // mInspectionResultId is not 1.
-                                if (mInspectionResultId != 1)
+                                // The save and the corrective action dialog run for any existing
+                                // prompt.
+                                if (m_insp.mInspectionpromptID > 0)
                                 {
                                     mInspectionResultId = _inspRes.AddUpdateInspectionResultsSqlite(m_insp);
                                     if (mInspectionResultId > 0)
@@ -241,17 +245,16 @@ namespace IxsaVo.Controls
                                   
                                     _item.AddUpdateInspectionItemsSqlite(_ispM);
                                     CorrectiveAddEditForm frm = new CorrectiveAddEditForm();
+                                    // These values are set on the form before the dialog opens.
+                                    frm.PsId = intPrimaryReT;
+                                    frm.ScsId = intSecondoryReT;
+                                    frm.SsId = intSafty;
                                     // The dialog is modal, so everything below runs only after it
                                     // closes.
                                     DialogResult dialogResult = frm.ShowDialog();
 
                                     if (dialogResult == DialogResult.OK)
                                     {
-                                        // These values are set on the form only after ShowDialog
-                                        // has returned.
-                                        frm.PsId = intPrimaryReT;
-                                        frm.ScsId = intSecondoryReT;
-                                        frm.SsId = intSafty;
                                         int? mItemIdd = mItemId;
 
                                         // Returning here also skips the OnAddEdit notification at
@@ -532,121 +535,121 @@ namespace IxsaVo.Controls
                     }
                     if (pictures.Length > 2)
                     {
-                        ItempictureBox3.Image = System.Drawing.Image.FromFile(pictures[2].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox3, CommonMethods.LoadImageFromFileWithoutLock(pictures[2].ToString()));
                         ItempictureBox3.Tag = pictures[2].ToString();
                         ItempictureBox4.Visible = true;
                     }
                     if (pictures.Length > 3)
                     {
-                        ItempictureBox4.Image = System.Drawing.Image.FromFile(pictures[3].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox4, CommonMethods.LoadImageFromFileWithoutLock(pictures[3].ToString()));
                         ItempictureBox4.Tag = pictures[3].ToString();
                         ItempictureBox5.Visible = true;
                     }
                     if (pictures.Length > 4)
                     {
-                        ItempictureBox5.Image = System.Drawing.Image.FromFile(pictures[4].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox5, CommonMethods.LoadImageFromFileWithoutLock(pictures[4].ToString()));
                         ItempictureBox5.Tag = pictures[4].ToString();
                         ItempictureBox6.Visible = true;
                     }
                     if (pictures.Length > 5)
                     {
-                        ItempictureBox6.Image = System.Drawing.Image.FromFile(pictures[5].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox6, CommonMethods.LoadImageFromFileWithoutLock(pictures[5].ToString()));
                         ItempictureBox6.Tag = pictures[5].ToString();
                         ItempictureBox7.Visible = true;
                     }
                     if (pictures.Length > 6)
                     {
-                        ItempictureBox7.Image = System.Drawing.Image.FromFile(pictures[6].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox7, CommonMethods.LoadImageFromFileWithoutLock(pictures[6].ToString()));
                         ItempictureBox7.Tag = pictures[6].ToString();
                         ItempictureBox8.Visible = true;
                     }
                     if (pictures.Length > 7)
                     {
-                        ItempictureBox8.Image = System.Drawing.Image.FromFile(pictures[7].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox8, CommonMethods.LoadImageFromFileWithoutLock(pictures[7].ToString()));
                         ItempictureBox8.Tag = pictures[7].ToString();
                     }
                 }
                 else if (picIndex == 1)
                 {
-                    itempictureBox2.Image = System.Drawing.Image.FromFile(pictures[0].ToString());
+                    CommonMethods.ReplacePictureBoxImage(itempictureBox2, CommonMethods.LoadImageFromFileWithoutLock(pictures[0].ToString()));
                     itempictureBox2.Tag = pictures[0].ToString();
                     ItempictureBox3.Visible = true;
                     if (pictures.Length > 1)
                     {
-                        ItempictureBox3.Image = System.Drawing.Image.FromFile(pictures[1].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox3, CommonMethods.LoadImageFromFileWithoutLock(pictures[1].ToString()));
                         ItempictureBox3.Tag = pictures[1].ToString();
                         ItempictureBox4.Visible = true;
                     }
                     if (pictures.Length > 2)
                     {
-                        ItempictureBox4.Image = System.Drawing.Image.FromFile(pictures[2].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox4, CommonMethods.LoadImageFromFileWithoutLock(pictures[2].ToString()));
                         ItempictureBox4.Tag = pictures[2].ToString();
 
                     }
                 }
                 else if (picIndex == 2)
                 {
-                    ItempictureBox3.Image = System.Drawing.Image.FromFile(pictures[0].ToString());
+                    CommonMethods.ReplacePictureBoxImage(ItempictureBox3, CommonMethods.LoadImageFromFileWithoutLock(pictures[0].ToString()));
                     ItempictureBox3.Tag = pictures[0].ToString();
                     ItempictureBox4.Visible = true;
                     if (pictures.Length > 1)
                     {
-                        ItempictureBox4.Image = System.Drawing.Image.FromFile(pictures[1].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox4, CommonMethods.LoadImageFromFileWithoutLock(pictures[1].ToString()));
                         ItempictureBox4.Tag = pictures[1].ToString();
                     }
 
                 }
                 else if (picIndex == 3)
                 {
-                    ItempictureBox4.Image = System.Drawing.Image.FromFile(pictures[0].ToString());
+                    CommonMethods.ReplacePictureBoxImage(ItempictureBox4, CommonMethods.LoadImageFromFileWithoutLock(pictures[0].ToString()));
                     ItempictureBox4.Tag = pictures[0].ToString();
                     ItempictureBox5.Visible = true;
                     if (pictures.Length > 1)
                     {
-                        ItempictureBox5.Image = System.Drawing.Image.FromFile(pictures[1].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox5, CommonMethods.LoadImageFromFileWithoutLock(pictures[1].ToString()));
                         ItempictureBox5.Tag = pictures[1].ToString();
                     }
 
                 }
                 else if (picIndex == 4)
                 {
-                    ItempictureBox5.Image = System.Drawing.Image.FromFile(pictures[0].ToString());
+                    CommonMethods.ReplacePictureBoxImage(ItempictureBox5, CommonMethods.LoadImageFromFileWithoutLock(pictures[0].ToString()));
                     ItempictureBox5.Tag = pictures[0].ToString();
                     ItempictureBox6.Visible = true;
                     if (pictures.Length > 1)
                     {
-                        ItempictureBox6.Image = System.Drawing.Image.FromFile(pictures[1].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox6, CommonMethods.LoadImageFromFileWithoutLock(pictures[1].ToString()));
                         ItempictureBox6.Tag = pictures[1].ToString();
                     }
 
                 }
                 else if (picIndex == 5)
                 {
-                    ItempictureBox6.Image = System.Drawing.Image.FromFile(pictures[0].ToString());
+                    CommonMethods.ReplacePictureBoxImage(ItempictureBox6, CommonMethods.LoadImageFromFileWithoutLock(pictures[0].ToString()));
                     ItempictureBox6.Tag = pictures[0].ToString();
                     ItempictureBox7.Visible = true;
                     if (pictures.Length > 1)
                     {
-                        ItempictureBox7.Image = System.Drawing.Image.FromFile(pictures[1].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox7, CommonMethods.LoadImageFromFileWithoutLock(pictures[1].ToString()));
                         ItempictureBox7.Tag = pictures[1].ToString();
                     }
 
                 }
                 else if (picIndex == 6)
                 {
-                    ItempictureBox7.Image = System.Drawing.Image.FromFile(pictures[0].ToString());
+                    CommonMethods.ReplacePictureBoxImage(ItempictureBox7, CommonMethods.LoadImageFromFileWithoutLock(pictures[0].ToString()));
                     ItempictureBox7.Tag = pictures[0].ToString();
                     ItempictureBox8.Visible = true;
                     if (pictures.Length > 1)
                     {
-                        ItempictureBox8.Image = System.Drawing.Image.FromFile(pictures[1].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox8, CommonMethods.LoadImageFromFileWithoutLock(pictures[1].ToString()));
                         ItempictureBox8.Tag = pictures[1].ToString();
                     }
 
                 }
                 else
                 {
-                    ItempictureBox8.Image = System.Drawing.Image.FromFile(pictures[0].ToString());
+                    CommonMethods.ReplacePictureBoxImage(ItempictureBox8, CommonMethods.LoadImageFromFileWithoutLock(pictures[0].ToString()));
                     ItempictureBox8.Tag = pictures[0].ToString();
                 }
             }
@@ -777,13 +780,18 @@ namespace IxsaVo.Controls
             picModel.ThumbnailPath = sourcePath;
             picModel.Picture = Path.GetFileName(sourcePath);
 
-            Image img = new Bitmap(sourcePath);
-            // Resizing happens only when both sides exceed the limit. For example, an 800x300
-            // image is stored at full size because its height is not over 400.
-            if (img.Width > 500 && img.Height > 400)
-                img = CommonMethods.ResizeImage(img, new Size(500, 400));
+            using (Image original = new Bitmap(sourcePath))
+            {
+                Image img = original;
+                // Resizing happens only when both sides exceed the limit. For example, an 800x300
+                // image is stored at full size because its height is not over 400.
+                if (img.Width > 500 && img.Height > 400)
+                    img = CommonMethods.ResizeImage(img, new Size(500, 400));
 
-            picModel.itemImageBinary = CommonMethods.ImageToByte(img);
+                picModel.itemImageBinary = CommonMethods.ImageToByte(img);
+                if (!ReferenceEquals(img, original))
+                    img.Dispose();
+            }
             // The image is held as binary and the Base64 form is cleared.
             picModel.ImageBase64 = null;
             picModel.isCUPic = true;
@@ -859,9 +867,14 @@ namespace IxsaVo.Controls
 
         private void btnAddStandard_Click(object sender, EventArgs e)
         {
+            if (!(itemTypecomboBox.SelectedValue is int))
+            {
+                MessageBox.Show("Item Type is required.");
+                return;
+            }
             StandardAddEditForm standardAddEditForm = new StandardAddEditForm();
-            // A direct cast is used, so SelectedValue must be a boxed int here; null or any other
-            // type throws.
+            // A direct cast is used, so SelectedValue must be a boxed int here; otherwise the user
+            // is asked to choose an item type first.
             standardAddEditForm._selectedItemTypeId = (int)itemTypecomboBox.SelectedValue;
             standardAddEditForm.ShowDialog();
 
