@@ -346,15 +346,15 @@ namespace IxsaVo.Controls
         /// </summary>
         private void SetupGridFormatting()
         {
-            // Use the standard button style for the result columns
+            // Use the flat button style for the result columns, which shows their back colours
             if (PromptdataGridView.Columns["Pass"] is DataGridViewButtonColumn)
-                ((DataGridViewButtonColumn)PromptdataGridView.Columns["Pass"]).FlatStyle = FlatStyle.Standard;
+                ((DataGridViewButtonColumn)PromptdataGridView.Columns["Pass"]).FlatStyle = FlatStyle.Flat;
 
             if (PromptdataGridView.Columns["Fail"] is DataGridViewButtonColumn)
-                ((DataGridViewButtonColumn)PromptdataGridView.Columns["Fail"]).FlatStyle = FlatStyle.Standard;
+                ((DataGridViewButtonColumn)PromptdataGridView.Columns["Fail"]).FlatStyle = FlatStyle.Flat;
 
             if (PromptdataGridView.Columns["Na"] is DataGridViewButtonColumn)
-                ((DataGridViewButtonColumn)PromptdataGridView.Columns["Na"]).FlatStyle = FlatStyle.Standard;
+                ((DataGridViewButtonColumn)PromptdataGridView.Columns["Na"]).FlatStyle = FlatStyle.Flat;
         }
 
         /// <summary>
@@ -462,8 +462,7 @@ namespace IxsaVo.Controls
                     {
                         ApplyButtonColors(dataGridViewRow, "Pass");
 
-                        // The result becomes Pass whether or not the user agrees. Answering No
-                        // only keeps the existing corrective action.
+                        // Answering No leaves the prompt failed and saves nothing.
                         if (!string.IsNullOrEmpty(oldResult) && oldResult.ToLower().Trim() == "fail")
                         {
                             string message = "A Corrective Action has been created for this Item Prompt. Selecting Pass will permanently delete the Corrective Action associated with this prompt. Do you want to continue?";
@@ -471,6 +470,11 @@ namespace IxsaVo.Controls
                             if (result == DialogResult.Yes)
                             {
                                 _inspRes.DeleteCorrectiveActionFromSQLLite(inspectionResult.mItemID, inspectionResult.mIns_res_ID);
+                            }
+                            else
+                            {
+                                ApplyButtonColors(dataGridViewRow, "Fail");
+                                return;
                             }
                         }
 
@@ -549,14 +553,15 @@ namespace IxsaVo.Controls
 
                             // Show Corrective Add Edit dialog
                             CorrectiveAddEditForm CorrectiveaddEdit = new CorrectiveAddEditForm();
+                            CorrectiveaddEdit.PsId = primaryRet;
+                            CorrectiveaddEdit.ScsId = secondayRet;
+                            CorrectiveaddEdit.SsId = safetyRet;
                             // This call is modal; the code below runs only after the
                             // corrective-action form closes.
                             var outvalue = CorrectiveaddEdit.ShowDialog();
+                            CorrectiveaddEdit.Dispose();
                             if (outvalue == System.Windows.Forms.DialogResult.OK)
                             {
-                                CorrectiveaddEdit.PsId = primaryRet;
-                                CorrectiveaddEdit.ScsId = secondayRet;
-                                CorrectiveaddEdit.SsId = safetyRet;
 
                                 // Returning here also skips the OnAddEdit notice and the row
                                 // reselection at the end of the handler.
@@ -827,116 +832,116 @@ namespace IxsaVo.Controls
                     }
                     if (pictures.Length > 2)
                     {
-                        ItempictureBox3.Image = Image.FromFile(pictures[2].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox3, CommonMethods.LoadImageFromFileWithoutLock(pictures[2].ToString()));
                         ItempictureBox3.Tag = pictures[2].ToString();
                         ItempictureBox4.Visible = true;
                     }
                     if (pictures.Length > 3)
                     {
-                        ItempictureBox4.Image = Image.FromFile(pictures[3].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox4, CommonMethods.LoadImageFromFileWithoutLock(pictures[3].ToString()));
                         ItempictureBox4.Tag = pictures[3].ToString();
                         ItempictureBox5.Visible = true;
                     }
                     if (pictures.Length > 4)
                     {
-                        ItempictureBox5.Image = Image.FromFile(pictures[4].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox5, CommonMethods.LoadImageFromFileWithoutLock(pictures[4].ToString()));
                         ItempictureBox5.Tag = pictures[4].ToString();
                         ItempictureBox6.Visible = true;
                     }
                     if (pictures.Length > 5)
                     {
-                        ItempictureBox6.Image = Image.FromFile(pictures[5].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox6, CommonMethods.LoadImageFromFileWithoutLock(pictures[5].ToString()));
                         ItempictureBox6.Tag = pictures[5].ToString();
                         ItempictureBox7.Visible = true;
                     }
                     if (pictures.Length > 6)
                     {
-                        ItempictureBox7.Image = Image.FromFile(pictures[6].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox7, CommonMethods.LoadImageFromFileWithoutLock(pictures[6].ToString()));
                         ItempictureBox7.Tag = pictures[6].ToString();
                         ItempictureBox8.Visible = true;
                     }
                     if (pictures.Length > 7)
                     {
-                        ItempictureBox8.Image = Image.FromFile(pictures[7].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox8, CommonMethods.LoadImageFromFileWithoutLock(pictures[7].ToString()));
                         ItempictureBox8.Tag = pictures[7].ToString();
                     }
                 }
                 else if (picIndex == 1)
                 {
-                    itempictureBox2.Image = Image.FromFile(pictures[0].ToString());
+                    CommonMethods.ReplacePictureBoxImage(itempictureBox2, CommonMethods.LoadImageFromFileWithoutLock(pictures[0].ToString()));
                     itempictureBox2.Tag = pictures[0].ToString();
                     ItempictureBox3.Visible = true;
                     if (pictures.Length > 1)
                     {
-                        ItempictureBox3.Image = Image.FromFile(pictures[1].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox3, CommonMethods.LoadImageFromFileWithoutLock(pictures[1].ToString()));
                         ItempictureBox3.Tag = pictures[1].ToString();
                         ItempictureBox4.Visible = true;
                     }
                     if (pictures.Length > 2)
                     {
-                        ItempictureBox4.Image = Image.FromFile(pictures[2].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox4, CommonMethods.LoadImageFromFileWithoutLock(pictures[2].ToString()));
                         ItempictureBox4.Tag = pictures[2].ToString();
                     }
                 }
                 else if (picIndex == 2)
                 {
-                    ItempictureBox3.Image = Image.FromFile(pictures[0].ToString());
+                    CommonMethods.ReplacePictureBoxImage(ItempictureBox3, CommonMethods.LoadImageFromFileWithoutLock(pictures[0].ToString()));
                     ItempictureBox3.Tag = pictures[0].ToString();
                     ItempictureBox4.Visible = true;
 
                     if (pictures.Length > 1)
                     {
-                        ItempictureBox4.Image = Image.FromFile(pictures[1].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox4, CommonMethods.LoadImageFromFileWithoutLock(pictures[1].ToString()));
                         ItempictureBox4.Tag = pictures[1].ToString();
                     }
                 }
                 else if (picIndex == 3)
                 {
-                    ItempictureBox4.Image = Image.FromFile(pictures[0].ToString());
+                    CommonMethods.ReplacePictureBoxImage(ItempictureBox4, CommonMethods.LoadImageFromFileWithoutLock(pictures[0].ToString()));
                     ItempictureBox4.Tag = pictures[0].ToString();
                     ItempictureBox5.Visible = true;
                     if (pictures.Length > 1)
                     {
-                        ItempictureBox5.Image = Image.FromFile(pictures[1].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox5, CommonMethods.LoadImageFromFileWithoutLock(pictures[1].ToString()));
                         ItempictureBox5.Tag = pictures[1].ToString();
                     }
                 }
                 else if (picIndex == 4)
                 {
-                    ItempictureBox5.Image = Image.FromFile(pictures[0].ToString());
+                    CommonMethods.ReplacePictureBoxImage(ItempictureBox5, CommonMethods.LoadImageFromFileWithoutLock(pictures[0].ToString()));
                     ItempictureBox5.Tag = pictures[0].ToString();
                     ItempictureBox6.Visible = true;
                     if (pictures.Length > 1)
                     {
-                        ItempictureBox6.Image = Image.FromFile(pictures[1].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox6, CommonMethods.LoadImageFromFileWithoutLock(pictures[1].ToString()));
                         ItempictureBox6.Tag = pictures[1].ToString();
                     }
                 }
                 else if (picIndex == 5)
                 {
-                    ItempictureBox6.Image = Image.FromFile(pictures[0].ToString());
+                    CommonMethods.ReplacePictureBoxImage(ItempictureBox6, CommonMethods.LoadImageFromFileWithoutLock(pictures[0].ToString()));
                     ItempictureBox6.Tag = pictures[0].ToString();
                     ItempictureBox7.Visible = true;
                     if (pictures.Length > 1)
                     {
-                        ItempictureBox7.Image = Image.FromFile(pictures[1].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox7, CommonMethods.LoadImageFromFileWithoutLock(pictures[1].ToString()));
                         ItempictureBox7.Tag = pictures[1].ToString();
                     }
                 }
                 else if (picIndex == 6)
                 {
-                    ItempictureBox7.Image = Image.FromFile(pictures[0].ToString());
+                    CommonMethods.ReplacePictureBoxImage(ItempictureBox7, CommonMethods.LoadImageFromFileWithoutLock(pictures[0].ToString()));
                     ItempictureBox7.Tag = pictures[0].ToString();
                     ItempictureBox8.Visible = true;
                     if (pictures.Length > 1)
                     {
-                        ItempictureBox8.Image = Image.FromFile(pictures[1].ToString());
+                        CommonMethods.ReplacePictureBoxImage(ItempictureBox8, CommonMethods.LoadImageFromFileWithoutLock(pictures[1].ToString()));
                         ItempictureBox8.Tag = pictures[1].ToString();
                     }
                 }
                 else
                 {
-                    ItempictureBox8.Image = Image.FromFile(pictures[0].ToString());
+                    CommonMethods.ReplacePictureBoxImage(ItempictureBox8, CommonMethods.LoadImageFromFileWithoutLock(pictures[0].ToString()));
                     ItempictureBox8.Tag = pictures[0].ToString();
                 }
             }

@@ -181,6 +181,9 @@ namespace IxsaVo.Tests
                     // Each Fail opens the corrective action dialog, filled in below.
                     Ui.ClickCell(prompts, 0, "Fail");
                     Ui.ClickCell(prompts, 1, "Fail");
+                    // Declining the warning that Pass deletes the action leaves the prompt failed.
+                    Ui.ClickCell(prompts, 0, "Pass");
+                    Assert.Equal("Fail", prompts.Rows[0].Cells["Results"].Value);
                     f.Close();
                 }, DialogResult.OK, dialog => FillCorrectiveAction(dialog, pictures.Dequeue()));
 
