@@ -253,10 +253,6 @@ namespace IxsaVo.Controls
                 return;
             }
 
-            // The success message is shown before the model is built and saved. If the save then
-            // fails, the user sees both this message and the failure message.
-            MessageBox.Show("Area saved successfully!");
-
             // Instantiate Model
             var model = new Inspection_AreasModel
             {
@@ -275,6 +271,8 @@ namespace IxsaVo.Controls
             {
                 // 1. LOCAL SAVE
                 int id = _inspArea.InsertUpdateInspectionAreasSqlite(model);
+                if (id > 0) MessageBox.Show("Area saved successfully!");
+                else MessageBox.Show("Failed to add Area.");
 
                 // 2. SERVER SYNC
                 if (id > 0 && InternetConnection.CheckForInternetConnection())
@@ -344,9 +342,6 @@ namespace IxsaVo.Controls
                 return;
             }
 
-            // As with areas, success is reported before the save is attempted.
-            MessageBox.Show("Level saved successfully!");
-
             // AreaID comes from this lookup, and mAreaID keeps the combo's value.
             int dalAreaId = _insplevel.GetAreaIdByPK(currentAreaId);
             var model = new InspectionLevelsModel
@@ -365,6 +360,8 @@ namespace IxsaVo.Controls
             {
                 // 1. LOCAL SAVE
                 int id = _insplevel.InsertUpdateInspectionLevelsSqlite(model);
+                if (id > 0) MessageBox.Show("Level saved successfully!");
+                else MessageBox.Show("Failed to add Level.");
 
                 // 2. SERVER SYNC
                 if (id > 0 && InternetConnection.CheckForInternetConnection())
