@@ -444,15 +444,17 @@ namespace IxsaVo.Controls
                     {
                         _ispM.mStandardId = Convert.ToInt32(StandardcomboBox.SelectedValue);
                     }
-                    // A missing id on either side, server or local, sends the current standard
-                    // text to SaveStandard. This means typing a new standard name creates a new
-                    // standard record.
-                    if ((_ispM.StandardId == 0 || _ispM.StandardId == null) || (_ispM.mStandardId == 0 || _ispM.mStandardId == null))
+                    // A missing local id sends the current standard text to SaveStandard. This
+                    // means typing a new standard name creates a new standard record.
+                    if (_ispM.mStandardId == 0 || _ispM.mStandardId == null)
                     {
                         // Valid New Standard
                         StandardModel newStandard = SaveStandard();
-                        _ispM.StandardId = newStandard.StandardID;
-                        _ispM.mStandardId = newStandard.mStandardID;
+                        if (newStandard != null)
+                        {
+                            _ispM.StandardId = newStandard.StandardID;
+                            _ispM.mStandardId = newStandard.mStandardID;
+                        }
                     }
 
                     //Copy zone level data to the model before saving
@@ -550,11 +552,11 @@ namespace IxsaVo.Controls
                         }
 
                         // These casts run whether or not a placeholder is selected. They assume
-                        // each combo box holds OptionSet items and has some selection; if a box
-                        // has no selected item, the cast result is null and reading Id throws.
-                        int primarySecuringId = ((OptionSet)primaryRetCombBox.SelectedItem).Id;
-                        int secondarySecuringId = ((OptionSet)secondaryRetComBox.SelectedItem).Id;
-                        int safetyTypeId = ((OptionSet)safetyComBox.SelectedItem).Id;
+                        // each combo box holds OptionSet items; if a box has no selected item,
+                        // the id is taken as 0.
+                        int primarySecuringId = (primaryRetCombBox.SelectedItem as OptionSet)?.Id ?? 0;
+                        int secondarySecuringId = (secondaryRetComBox.SelectedItem as OptionSet)?.Id ?? 0;
+                        int safetyTypeId = (safetyComBox.SelectedItem as OptionSet)?.Id ?? 0;
                         GetPromptsToSqlite(_ispM.mItemTypeID, primarySecuringId, secondarySecuringId, safetyTypeId);
 
                         // One page means the inspection tab is still hidden. It is added only
@@ -595,8 +597,8 @@ namespace IxsaVo.Controls
             timer.Tick += (s, e) =>
             {
                 // The box is found by its caption, so any other top-level window with the same
-                // title could be closed instead. If the user has already closed it, the handle is
-                // zero and nothing is sent.
+                // title could be closed instead. Once the user has closed the box, the timer is
+                // stopped and nothing is sent.
                 IntPtr hWnd = FindWindow(null, caption);
                 if (hWnd != IntPtr.Zero)
                 {
@@ -607,6 +609,7 @@ namespace IxsaVo.Controls
             };
             timer.Start();
             System.Windows.Forms.MessageBox.Show(text, caption);
+            timer.Stop();
         }
 
 
@@ -693,7 +696,6 @@ namespace IxsaVo.Controls
             // A copy gets no prompts or inspection tab until it has been saved as its own item.
             if (isCopy == false)
             {
-                GetPromptsToSqlite(_ispM.mItemTypeID, primarySecuringId, secondarySecuringId, safetyTypeId);
                 IteminventorytabControl.TabPages.Add(this.InspectiontabPage);
             }
             // Zones, areas and levels are loaded in this order before they are selected, because
@@ -735,6 +737,13 @@ namespace IxsaVo.Controls
             if (_ispM.SecondaryRetention != null) secondaryRetComBox.SelectedIndex = secondaryRetComBox.FindString(_ispM.SecondaryRetention);
             safteySecuritytextBox.Text = _ispM.Saftey;
             safetyComBox.Text = _ispM.Saftey;
+            primarySecuringId = (primaryRetCombBox.SelectedItem as OptionSet)?.Id ?? 0;
+            secondarySecuringId = (secondaryRetComBox.SelectedItem as OptionSet)?.Id ?? 0;
+            safetyTypeId = (safetyComBox.SelectedItem as OptionSet)?.Id ?? 0;
+            if (isCopy == false)
+            {
+                GetPromptsToSqlite(_ispM.mItemTypeID, primarySecuringId, secondarySecuringId, safetyTypeId);
+            }
             ConditionCombox.Text = _ispM.Condition;
             //Load pictures from disc for View and Edit mode
             if (isCopy == true)
