@@ -382,8 +382,9 @@ namespace IxsaVo.Controls
 
                 return StandardModelObj;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show("Standard could not be saved: " + ex.Message);
                 return null; // Return null if an exception occurs during the standard save or retrieval process
             }
         }
@@ -426,14 +427,16 @@ namespace IxsaVo.Controls
                     {
                         _editItemInventoryModel.mStandardId = Convert.ToInt32(StandardcomboBox.SelectedValue);
                     }
-                     // A standard is created from the typed or selected text when either the
-                     // server id or the local id is missing. Both ids are then overwritten with
-                     // the ones SaveStandard returns.
-                     if ((_editItemInventoryModel.StandardId == null || _editItemInventoryModel.StandardId == 0) || (_editItemInventoryModel.mStandardId == null || _editItemInventoryModel.mStandardId == 0))
+                     // A standard is created from the typed text when the local id is missing.
+                     // Both ids are then overwritten with the ones SaveStandard returns.
+                     if (_editItemInventoryModel.mStandardId == null || _editItemInventoryModel.mStandardId == 0)
                     {
                         StandardModel standardmodelNew = SaveStandard();
-                        _editItemInventoryModel.StandardId = standardmodelNew.StandardID;
-                        _editItemInventoryModel.mStandardId = standardmodelNew.mStandardID;
+                        if (standardmodelNew != null)
+                        {
+                            _editItemInventoryModel.StandardId = standardmodelNew.StandardID;
+                            _editItemInventoryModel.mStandardId = standardmodelNew.mStandardID;
+                        }
                     }
                     _editItemInventoryModel.mLevelId = Convert.ToInt32(levelcomboBox.SelectedValue);
                     _editItemInventoryModel.Control = controlcomboBox.SelectedItem.ToString();
@@ -545,11 +548,11 @@ namespace IxsaVo.Controls
                             // saves from this form work on that returned list.
                             _editItemInventoryModel.Inspection_Item_Pictures = _itemPic.AddUpdateInspectionItemPicturesSqlite(_editItemInventoryModel.Inspection_Item_Pictures);
                         }
-                        // These casts require each securing list to have a selected OptionSet.
+                        // A securing list with no selection gives an id of 0.
                         // Their ids, with the item type, choose which prompts are loaded.
-                        int primaryregionId = ((OptionSet)primaryRetCombBox.SelectedItem).Id;
-                        int secondaryregionId = ((OptionSet)secondaryRetComBox.SelectedItem).Id;
-                        int safetyId = ((OptionSet)safetyComBox.SelectedItem).Id;
+                        int primaryregionId = primaryRetCombBox.SelectedItem == null ? 0 : ((OptionSet)primaryRetCombBox.SelectedItem).Id;
+                        int secondaryregionId = secondaryRetComBox.SelectedItem == null ? 0 : ((OptionSet)secondaryRetComBox.SelectedItem).Id;
+                        int safetyId = safetyComBox.SelectedItem == null ? 0 : ((OptionSet)safetyComBox.SelectedItem).Id;
 
                         //get Prompts when itemtype secondary ret and safety is selected 
                         GetPromptsToSqlite(_editItemInventoryModel.mItemTypeID, primaryregionId, secondaryregionId, safetyId);
