@@ -152,7 +152,7 @@ namespace IxsaVo.Controls
             }
             else
             {
-                iteminventoryResponsSqlite result = _InsItem.GetItemInventoryForGridSqlite(_searchtext, _currentPage, Paging.RecordsPerPage());
+                iteminventoryResponsSqlite result = _InsItem.GetItemInventoryForGridSqlite(_searchtext, _currentPage, Paging.RecordsPerPage(), null, null, MissingResultComboBox.SelectedItem as string == "Missing Results");
                 IteminventorydataGridView.DataSource = result.iteminventoryList;
                 _totalRecords = result.TotalRecords;
                 EnablePreNextbtn();
@@ -525,9 +525,11 @@ namespace IxsaVo.Controls
             }
             else
             {
-                // The missing-results flag is passed only on this path and in FilterDataGrid. The
-                // other unfiltered reloads call the query without it.
-                iteminventoryResponsSqlite result = _InsItem.GetItemInventoryForGridSqlite(_searchtext, _currentPage, Paging.RecordsPerPage(), null, null, missingOnly);
+                // The missing-results flag is passed on this path, in GetItemInventoryForGrid and in
+                // FilterDataGrid. The other unfiltered reloads call the query without it.
+                iteminventoryResponsSqlite result = ShowFailedOnly
+                    ? _InsItem.GetFailedItemInventoryForGridSqlite(_searchtext, _currentPage, Paging.RecordsPerPage())
+                    : _InsItem.GetItemInventoryForGridSqlite(_searchtext, _currentPage, Paging.RecordsPerPage(), null, null, missingOnly);
                 IteminventorydataGridView.DataSource = result.iteminventoryList;
                 _totalRecords = result.TotalRecords;
                 EnablePreNextbtn();
@@ -554,7 +556,9 @@ namespace IxsaVo.Controls
             }
             else
             {
-                iteminventoryResponsSqlite result = _InsItem.GetItemInventoryForGridSqlite(_searchtext, _currentPage, Paging.RecordsPerPage());
+                iteminventoryResponsSqlite result = ShowFailedOnly
+                    ? _InsItem.GetFailedItemInventoryForGridSqlite(_searchtext, _currentPage, Paging.RecordsPerPage())
+                    : _InsItem.GetItemInventoryForGridSqlite(_searchtext, _currentPage, Paging.RecordsPerPage());
                 IteminventorydataGridView.DataSource = result.iteminventoryList;
                 _totalRecords = result.TotalRecords;
                 EnablePreNextbtn();
