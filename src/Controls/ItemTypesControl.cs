@@ -78,6 +78,7 @@ namespace IxsaVo.Controls
             // reloads before this handler returns.
             form.FormClosed += (s, args) => RefreshDataGridView();
             form.ShowDialog();
+            form.Dispose();
         }
 
 		private void dgvData_CellClick(object sender, DataGridViewCellEventArgs e)
@@ -97,6 +98,7 @@ namespace IxsaVo.Controls
 					InspectionPromptsAddForm form = new InspectionPromptsAddForm(model, true);
 					form.FormClosed += (s, args) => RefreshDataGridView();
 					form.ShowDialog();
+					form.Dispose();
 				}
 			}
 		}
