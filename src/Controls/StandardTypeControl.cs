@@ -61,6 +61,7 @@ namespace IxsaVo.Controls
             StandardTypeForm addEditForm = new StandardTypeForm();
             // ShowDialog blocks, so the refresh below sees the form's saved changes.
             addEditForm.ShowDialog();
+            addEditForm.Dispose();
             dgvData.DataSource = _sType.GetStandardTypes("");
             if (dgvData.Columns.Contains("mStandardID"))
             {
@@ -70,6 +71,7 @@ namespace IxsaVo.Controls
 
         private void dgvData_CellClick(object sender, DataGridViewCellEventArgs e)
         {
+            if (e.RowIndex < 0 || e.ColumnIndex < 0) return;
             // The match is on DataPropertyName because the button column is named "Action" but
             // bound as "Editbtn".
             string ColName = dgvData.Columns[e.ColumnIndex].DataPropertyName;
@@ -85,6 +87,7 @@ namespace IxsaVo.Controls
                     // record.
                     addEditForm.id = _ID;
                     addEditForm.ShowDialog();
+                    addEditForm.Dispose();
 
                     dgvData.DataSource = _sType.GetStandardTypes("");
                     if (dgvData.Columns.Contains("mStandardID"))
