@@ -71,6 +71,7 @@ namespace IxsaVo.Controls
             // ShowDialog blocks until the form closes, so the reload below picks up whatever it
             // saved.
             addEditForm.ShowDialog();
+            addEditForm.Dispose();
             dgvData.DataSource = _st.GetStandardsList("");
             if (dgvData.Columns.Contains("mStandardID"))
             {
@@ -101,7 +102,7 @@ namespace IxsaVo.Controls
             string ColName = dgvData.Columns[e.ColumnIndex].DataPropertyName;
             DataGridViewRow dr = dgvData.CurrentRow;
 
-            if (ColName == "Editbtn")
+            if (ColName == "Editbtn" && e.RowIndex >= 0)
             {
                 int _ID = Common.CommonMethods.getint(dr, "mStandardID");
                 // An id of zero or less means the row has no usable key, so no form is opened.
@@ -112,6 +113,7 @@ namespace IxsaVo.Controls
                     // new one.
                     addEditForm.id = _ID;
                     addEditForm.ShowDialog();
+                    addEditForm.Dispose();
                     dgvData.DataSource = _st.GetStandardsList("");
                     if (dgvData.Columns.Contains("mStandardID"))
                     {
@@ -292,6 +294,7 @@ namespace IxsaVo.Controls
             this.dgvData.TabIndex = 26;
             this.dgvData.CellClick += new DataGridViewCellEventHandler(this.dgvData_CellClick);
             this.dgvData.CellContentClick += new DataGridViewCellEventHandler(this.dgvData_CellContentClick);
+            this.dgvData.DataError += new DataGridViewDataErrorEventHandler(this.dgvData_DataError);
             // 
             // Standard
             // 
