@@ -31,12 +31,24 @@ namespace IxsaVo.Controls
             if (filess == null)
                 return;
 
-            // Each file replaces the last, so only the final dropped file stays shown.
+            // Each file replaces the last, so only the final readable image file stays shown.
             foreach (string filepath in filess)
             {
-                System.Drawing.Image imtoshow = System.Drawing.Image.FromFile(filepath);
+                System.Drawing.Image imtoshow;
+                try
+                {
+                    using (System.Drawing.Image loaded = System.Drawing.Image.FromFile(filepath))
+                        imtoshow = new System.Drawing.Bitmap(loaded);
+                }
+                catch (OutOfMemoryException)
+                {
+                    continue;
+                }
 
+                System.Drawing.Image previous = picbox.BackgroundImage;
                 picbox.BackgroundImage = imtoshow;
+                if (previous != null)
+                    previous.Dispose();
             }
         }
 
