@@ -32,9 +32,8 @@ namespace IxsaVo.DAL
                 try
                 {
                    
-                    // One shared command runs every upsert. Parameters are added to it on each
-                    // pass and never cleared, so a later row appends a second set with the same
-                    // names.
+                    // One shared command runs every upsert. Its parameters are cleared and added
+                    // again on each pass, so every row binds its own values.
                     using (SQLiteCommand oSqliteCmd = new SQLiteCommand(oSqliteCon))
                     {
                         // Commit sits after the loop, so a failure in any row skips it and
@@ -60,6 +59,8 @@ namespace IxsaVo.DAL
 
                                 SQLiteDataAdapter oSqliteAdp = new SQLiteDataAdapter(sqliteCmd);
                                 oSqliteAdp.Fill(dtCheck);
+                                oSqliteAdp.Dispose();
+                                sqliteCmd.Dispose();
 
                                 // COUNT(*) always returns one row. IsExists then picks UPDATE or
                                 // INSERT.
@@ -101,6 +102,7 @@ namespace IxsaVo.DAL
                                 SQLiteParameter[] sqliteParamarray = oSqliteParamsList.ToArray();
 
                                 oSqliteCmd.CommandText = sqlQuery;
+                                oSqliteCmd.Parameters.Clear();
                                 if (sqliteParamarray == null || sqliteParamarray.Length == 0)
                                     iRtn = oSqliteCmd.ExecuteNonQuery();
                                 else
