@@ -48,9 +48,10 @@ namespace IxsaVo.DAL
                                 sqlparameters.Add(new SQLiteParameter("@ModifiedBy", correctiveActionStatusModel.ModifiedBy == null ? GetLoginParameter.UserId : correctiveActionStatusModel.ModifiedBy));
                                 SQLiteParameter[] parameters = sqlparameters.ToArray();
 
-                                // The same command object is reused for every row. Only the text
-                                // is reset here, while the parameters are added to its collection.
+                                // The same command object is reused for every row. The text is
+                                // reset and the previous row's parameters are cleared here.
                                 cmd.CommandText = insertOrEditSql;
+                                cmd.Parameters.Clear();
                                 if (parameters == null || parameters.Length == 0)
                                 {
                                     result = cmd.ExecuteNonQuery();
@@ -116,9 +117,9 @@ namespace IxsaVo.DAL
                     violationModelValue = apiResponse;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                CommonMethods.LogError(ex.Message, "CorrectiveActionStatus.GetCorrectiveActionStatus()", false);
             }
 
             return violationModelValue;
