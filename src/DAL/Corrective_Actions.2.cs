@@ -432,10 +432,9 @@ namespace IxsaVo.DAL
                     {
                         using (SQLiteTransaction transaction = con.BeginTransaction())
                         {
-                            // Rows are matched on the local mcarID using EntityId from the
-                            // server's reply. This relies on downloaded rows sharing local and
-                            // server ids, as the bulk inserts set up.
-                            string sql = "Delete FROM Corrective_Actions where mcarID= @mcarID";
+                            // Rows are matched on the server carID using EntityId from the
+                            // server's reply.
+                            string sql = "Delete FROM Corrective_Actions where carID= @mcarID";
                             foreach (SyncResult sr in deleteSyncList)
                             {
                                 // Deletions the server reported as failed stay in the local table
@@ -880,10 +879,9 @@ namespace IxsaVo.DAL
             try
             {
                 SQLiteParameter[] sp = new SQLiteParameter[0];
-                // Soft-deleted rows are reported by server id (carID). A row with no carID cannot
-                // be converted here; the exception ends the read and the rows gathered so far are
-                // returned.
-                DataTable dt = DALSQLite.GetDataTable("select carID from Corrective_Actions where IsDeleted = 1", sp);
+                // Soft-deleted rows are reported by server id (carID). A row with no carID is left
+                // out until it has been uploaded and given one.
+                DataTable dt = DALSQLite.GetDataTable("select carID from Corrective_Actions where IsDeleted = 1 and carID IS NOT NULL", sp);
 
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
