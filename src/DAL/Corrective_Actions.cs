@@ -441,9 +441,9 @@ namespace IxsaVo.DAL
                         {
                             string Query = string.Empty;
 
-                            // The row is matched on the local key mcarID, using the EntityId
+                            // The row is matched on the server id carID, using the EntityId
                             // string the server returned.
-                            Query = @"Delete FROM Corrective_Actions where mcarID= @mcarID";
+                            Query = @"Delete FROM Corrective_Actions where carID= @mcarID";
                     foreach (SyncResult syncResultLog in deleteSyncList)
                     {
                         if (!syncResultLog.ErrorOccured)
@@ -851,8 +851,8 @@ namespace IxsaVo.DAL
         public List<Entity> GetUnsyncdeleteCorrectiveActionsSqliteItem()
         {
             // Collects the server ids (carID) of rows soft-deleted locally, ready to send through
-            // DeleteSync. A NULL carID reads as an empty string, which Convert.ToInt32 rejects.
-            // The exception is caught and the ids gathered up to that row are returned.
+            // DeleteSync. Rows with a NULL carID have not reached the server yet and are skipped.
+            // Any other exception is caught and the ids gathered up to that row are returned.
             List<Entity> unsyncdeleteCorrectiveActions = new List<Entity>();
             try
             {
@@ -862,6 +862,8 @@ namespace IxsaVo.DAL
 
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
+                    if (dt.Rows[i]["carID"] == DBNull.Value)
+                        continue;
                     Entity deleteCorrec = new Entity
                     {
                         Id = Convert.ToInt32(dt.Rows[i]["carID"].ToString())
