@@ -177,10 +177,11 @@ namespace IxsaVo.DAL
                 }
                 catch (Exception ex)
                 {
-                    // Any failure is logged and swallowed. The transaction is disposed without
+                    // Any failure is logged and rethrown. The transaction is disposed without
                     // commit, so none of the rows in this call are kept, but models processed
                     // before the failure may already carry new IDs and paths.
                     CommonMethods.LogError(ex.Message, "CorrecriveActionPictures.BulkInsert()");
+                    throw;
                 }
             }
             // The same list instance is returned, updated in place.
@@ -457,14 +458,12 @@ namespace IxsaVo.DAL
 
                     if (dt.Rows[j]["PictureName"] != DBNull.Value)
                     {
-                        // These mappings are shifted by one column: the PictureName column goes
-                        // into PicturePath, and PicturePath goes into ThumbnailPath, which the
-                        // ThumbnailPath column then overwrites.
-                        mModel.PicturePath = dt.Rows[j]["PictureName"].ToString();
+                        // Each column is mapped to its own property.
+                        mModel.PictureName = dt.Rows[j]["PictureName"].ToString();
                     }
                     if (dt.Rows[j]["PicturePath"] != DBNull.Value)
                     {
-                        mModel.ThumbnailPath = dt.Rows[j]["PicturePath"].ToString();
+                        mModel.PicturePath = dt.Rows[j]["PicturePath"].ToString();
                     }
                     if (dt.Rows[j]["ThumbnailPath"] != DBNull.Value)
                     {
@@ -559,10 +558,10 @@ namespace IxsaVo.DAL
                     mModel.mcarID = Convert.ToInt32(dt.Rows[j]["mcarID"]);
 
                     if (dt.Rows[j]["PictureName"] != DBNull.Value)
-                        mModel.PicturePath = dt.Rows[j]["PictureName"].ToString();
+                        mModel.PictureName = dt.Rows[j]["PictureName"].ToString();
 
                     if (dt.Rows[j]["PicturePath"] != DBNull.Value)
-                        mModel.ThumbnailPath = dt.Rows[j]["PicturePath"].ToString();
+                        mModel.PicturePath = dt.Rows[j]["PicturePath"].ToString();
 
                     if (dt.Rows[j]["ThumbnailPath"] != DBNull.Value)
                         mModel.ThumbnailPath = dt.Rows[j]["ThumbnailPath"].ToString();
@@ -799,6 +798,7 @@ namespace IxsaVo.DAL
             }
             catch (Exception)
             {
+                throw;
             }
         }
         /// <summary>
