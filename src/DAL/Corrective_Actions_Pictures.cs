@@ -49,6 +49,7 @@ namespace IxsaVo.DAL
         {
             using (var connection = Connections.GetSqliteConnection())
             {
+                var originalStates = correctiveActionpiclist.Select(x => new { Item = x, x.mcar_pic_ID, x.isCUPic }).ToList();
                 try
                 {
                     using (var command = new SQLiteCommand(connection))
@@ -202,9 +203,14 @@ namespace IxsaVo.DAL
                 }
                 catch (Exception ex)
                 {
-                    // The error is only logged, and the list is still returned with the in-memory
-                    // changes made before the failure, even though the database was rolled back.
+                    // The error is logged. Because the database was rolled back, each item's local
+                    // id and isCUPic flag are restored; other in-memory changes remain.
                     CommonMethods.LogError(ex.Message, "CorrecriveActionPictures.BulkInsert()");
+                    foreach (var originalState in originalStates)
+                    {
+                        originalState.Item.mcar_pic_ID = originalState.mcar_pic_ID;
+                        originalState.Item.isCUPic = originalState.isCUPic;
+                    }
                 }
                 finally
                 {
@@ -507,11 +513,11 @@ namespace IxsaVo.DAL
                     picturesmodel.mcarID = Convert.ToInt32(dataTable.Rows[i]["mcarID"]);
                     if (dataTable.Rows[i]["PictureName"] != DBNull.Value)
                     {
-                        picturesmodel.PicturePath = dataTable.Rows[i]["PictureName"].ToString();
+                        picturesmodel.PictureName = dataTable.Rows[i]["PictureName"].ToString();
                     }
                     if (dataTable.Rows[i]["PicturePath"] != DBNull.Value)
                     {
-                        picturesmodel.ThumbnailPath = dataTable.Rows[i]["PicturePath"].ToString();
+                        picturesmodel.PicturePath = dataTable.Rows[i]["PicturePath"].ToString();
                     }
                     if (dataTable.Rows[i]["ThumbnailPath"] != DBNull.Value)
                     {
@@ -595,8 +601,8 @@ namespace IxsaVo.DAL
                     picturesmodel.mcar_pic_ID = Convert.ToInt32(dataTable.Rows[i]["mcar_pic_ID"]);
                     if (dataTable.Rows[i]["carID"] != DBNull.Value) picturesmodel.carID = Convert.ToInt32(dataTable.Rows[i]["carID"]);
                     picturesmodel.mcarID = Convert.ToInt32(dataTable.Rows[i]["mcarID"]);
-                    if (dataTable.Rows[i]["PictureName"] != DBNull.Value) picturesmodel.PicturePath = dataTable.Rows[i]["PictureName"].ToString();
-                    if (dataTable.Rows[i]["PicturePath"] != DBNull.Value) picturesmodel.ThumbnailPath = dataTable.Rows[i]["PicturePath"].ToString();
+                    if (dataTable.Rows[i]["PictureName"] != DBNull.Value) picturesmodel.PictureName = dataTable.Rows[i]["PictureName"].ToString();
+                    if (dataTable.Rows[i]["PicturePath"] != DBNull.Value) picturesmodel.PicturePath = dataTable.Rows[i]["PicturePath"].ToString();
                     if (dataTable.Rows[i]["ThumbnailPath"] != DBNull.Value) picturesmodel.ThumbnailPath = dataTable.Rows[i]["ThumbnailPath"].ToString();
                     if (dataTable.Rows[i]["LocalImagePath"] != DBNull.Value) picturesmodel.LocalImagePath = dataTable.Rows[i]["LocalImagePath"].ToString();
                     if (dataTable.Rows[i]["carImageBinary"] != DBNull.Value)
@@ -642,6 +648,7 @@ namespace IxsaVo.DAL
 
                     {
                         var syncResult = new SyncResult { EntityName = ENTITY_CORRECTIVE_ACTION_PICTURE };
+                        imageModel = new ImageModel();
 
                         // The local id travels in SyncId so the result can later be matched back
                         // to its row.
@@ -690,7 +697,7 @@ namespace IxsaVo.DAL
                             SqlParameter pictureName = new SqlParameter("@pictureName", SqlDbType.NVarChar)
                             {
                                 Direction = ParameterDirection.Input,
-                                Value = imageModel.ImageName
+                                Value = (object)imageModel.ImageName ?? DBNull.Value
                             };
                             command.Parameters.Add(pictureName);
 
@@ -711,14 +718,14 @@ namespace IxsaVo.DAL
                             SqlParameter picturePath = new SqlParameter("@picturePath", SqlDbType.NVarChar)
                             {
                                 Direction = ParameterDirection.Input,
-                                Value = imageModel.ImageUrl
+                                Value = (object)imageModel.ImageUrl ?? DBNull.Value
                             };
                             command.Parameters.Add(picturePath);
 
                             SqlParameter thumbnailPath = new SqlParameter("@thumbnailPath", SqlDbType.NVarChar)
                             {
                                 Direction = ParameterDirection.Input,
-                                Value = imageModel.ThumbnailURL
+                                Value = (object)imageModel.ThumbnailURL ?? DBNull.Value
                             };
                             command.Parameters.Add(thumbnailPath);
 
