@@ -44,9 +44,12 @@ namespace IxsaVo.DAL
 
                                 DataTable dt = new DataTable();
 
-                                SQLiteCommand sqlComm = new SQLiteCommand(strAlreadyExist, conn);
-                                sqlComm.Parameters.AddWithValue("@CriticalityId", pValue.CriticalityId);
-                                new SQLiteDataAdapter(sqlComm).Fill(dt);
+                                using (SQLiteCommand sqlComm = new SQLiteCommand(strAlreadyExist, conn))
+                                using (SQLiteDataAdapter sqlAdapter = new SQLiteDataAdapter(sqlComm))
+                                {
+                                    sqlComm.Parameters.AddWithValue("@CriticalityId", pValue.CriticalityId);
+                                    sqlAdapter.Fill(dt);
+                                }
 
                                 // COUNT(*) always yields one row, so this branch is always taken
                                 // and strQuery is always set before it runs.
