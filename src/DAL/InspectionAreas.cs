@@ -138,9 +138,11 @@ namespace IxsaVo.DAL
                 // value past the ones already handed out locally. For example, a max AreaId of 12
                 // with three unsynced rows gives 12 + 3 + 1 = 16.
                 int newCount = Convert.ToInt32(DALSQLite.GetSaclar("select count(*) from inspection_areas where areaid = 0", null));
+                // The value is also kept above every SyncId still held by an unsynced row.
+                int maxSyncId = Convert.ToInt32(DALSQLite.GetSaclar("select ifnull(max(cast(SyncId as integer)), 0) from inspection_areas where areaid = 0", null));
                 // The result is only used as a SyncId for a new row, never as its AreaId. The
                 // server is matched back to the row through this SyncId in UpdateSyncResultSqlite.
-                return retValue + newCount + 1;
+                return Math.Max(retValue + newCount, maxSyncId) + 1;
             }
             catch (Exception ex)
             {
@@ -172,12 +174,12 @@ namespace IxsaVo.DAL
                         using (SQLiteTransaction tran = conn.BeginTransaction())
                         {
                             string sql = "";
-                            // A known mAreaId is matched by key within its zone. Without one, the
+                            // A known mAreaId is matched by key alone. Without one, the
                             // name is matched case- and space-insensitively, so retyping an
                             // existing name in the same zone updates that row instead of adding a
                             // duplicate.
                             if (model.mAreaId > 0) {
-                                sql = "SELECT IFNULL((SELECT mAreaId FROM Inspection_Areas WHERE mZoneID = @mZoneID and mAreaId = @mAreaId LIMIT 1),0) AS mAreaId";
+                                sql = "SELECT IFNULL((SELECT mAreaId FROM Inspection_Areas WHERE mAreaId = @mAreaId LIMIT 1),0) AS mAreaId";
                             }
                             else{
                                 sql = "SELECT IFNULL((SELECT mAreaId FROM Inspection_Areas WHERE mZoneID = @mZoneID and TRIM(UPPER(AreaName)) = TRIM(UPPER(@AreaName)) LIMIT 1),0) AS mAreaId";
@@ -211,9 +213,9 @@ namespace IxsaVo.DAL
                                                               AreaName = @AreaName , ZoneID =  @ZoneID , mZoneID = @mZoneID,
                                                               ModifiedOn =  @ModifiedOn , ModifiedBy = @ModifiedBy
                                                             WHERE mAreaId = @mAreaId;";
-                                    // The update is keyed on model.mAreaId, not on the mAreaId
-                                    // found by the name lookup. The two only agree when the caller
-                                    // already knew the key.
+                                    // The update is keyed on the mAreaId found by the lookup,
+                                    // which is also written back into the model.
+                                    model.mAreaId = Convert.ToInt32(dataTable.Rows[0]["mAreaId"]);
                                     paramList.Add(new SQLiteParameter("@mAreaId", model.mAreaId));
                                 }
                                 else
@@ -258,9 +260,8 @@ namespace IxsaVo.DAL
                                         }
                                     else{
                                         // The insert batch ends in a SELECT, so ExecuteScalar
-                                        // yields a long. The cast assumes the name lookup missed
-                                        // only when mAreaId is 0; otherwise the update text runs
-                                        // through ExecuteScalar instead.
+                                        // yields a long. mAreaId is still 0 here only when the
+                                        // lookup missed, so the insert text runs.
                                         long result = (long)cmd.ExecuteScalar();
                                         retValue = Convert.ToInt32(result);
                                         if (retValue > 0) {
@@ -581,7 +582,7 @@ namespace IxsaVo.DAL
             int retval = 0;
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(Connections.GetSqliteConnection()))
+                using (SQLiteConnection conn = Connections.GetSqliteConnection())
                 {
 
 
@@ -617,7 +618,7 @@ namespace IxsaVo.DAL
             int retval = 0;
             try
             {
-                using (SQLiteConnection conn = new SQLiteConnection(Connections.GetSqliteConnection()))
+                using (SQLiteConnection conn = Connections.GetSqliteConnection())
                 {
 
 
@@ -653,7 +654,7 @@ namespace IxsaVo.DAL
                 int retval = 0;
                 try
                 {
-                    using (SQLiteConnection conn = new SQLiteConnection(Connections.GetSqliteConnection()))
+                    using (SQLiteConnection conn = Connections.GetSqliteConnection())
                     {
 
 
@@ -689,7 +690,7 @@ namespace IxsaVo.DAL
                 int retval = 0;
                 try
                 {
-                    using (SQLiteConnection conn = new SQLiteConnection(Connections.GetSqliteConnection()))
+                    using (SQLiteConnection conn = Connections.GetSqliteConnection())
                     {
 
 
@@ -753,7 +754,7 @@ namespace IxsaVo.DAL
 
                    try
                    {
-                       using (SQLiteConnection conn = new SQLiteConnection(Connections.GetSqliteConnection()))
+                       using (SQLiteConnection conn = Connections.GetSqliteConnection())
                        {
                            // Collects the local keys of every area in a local zone. An error
                            // returns what was read before it.
