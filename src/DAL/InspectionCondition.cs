@@ -132,9 +132,10 @@ namespace IxsaVo.DAL
                         return true;
                     command.CommandText = "CREATE TABLE " + TABLE_NAME + "(ConditionId INT, ConditionName VARCHAR(100))";
 
-                    // Returns true only when ExecuteNonQuery reports a nonzero count. Callers
+                    // Returns true once the CREATE TABLE statement has run. Callers
                     // ignore the result and rely on the table existing afterward.
-                    return Convert.ToBoolean(command.ExecuteNonQuery());
+                    command.ExecuteNonQuery();
+                    return true;
                 }
             }
             catch (Exception)
