@@ -122,11 +122,10 @@ namespace IxsaVo.DAL
             try
             {
                 int maxID = Convert.ToInt32(DALSQLite.GetSaclar("select max(levelid) from inspection_levels", null));
-                // Each offline row (LevelId 0) counts once, so every new local row gets a distinct
-                // SyncId while the server maximum stays the same. For example, a max LevelId of 40
-                // with 3 offline rows gives 40 + 3 + 1 = 44.
-                int newCounter = Convert.ToInt32(DALSQLite.GetSaclar("select count(*) from inspection_levels where levelid = 0", null)); //Added +1 with existing counter to make new counter
-                return maxID + newCounter + 1;
+                // The new SyncId is one above both the server maximum and the highest SyncId held
+                // by an offline row (LevelId 0), so every new local row gets a distinct SyncId.
+                int newCounter = Convert.ToInt32(DALSQLite.GetSaclar("select IFNULL(max(CAST(SyncId AS INTEGER)),0) from inspection_levels where levelid = 0", null));
+                return Math.Max(maxID, newCounter) + 1;
             }
             catch (Exception ex)
             {
@@ -162,7 +161,7 @@ namespace IxsaVo.DAL
                             // matched by name within the same local area.
                             if (model.mLevelId > 0)
                             {
-                                existsqlQuery = "SELECT IFNULL((SELECT mLevelId FROM Inspection_Levels WHERE mAreaId = @mAreaId and mLevelId = @mLevelId  LIMIT 1),0) AS mLevelId";
+                                existsqlQuery = "SELECT IFNULL((SELECT mLevelId FROM Inspection_Levels WHERE mLevelId = @mLevelId  LIMIT 1),0) AS mLevelId";
                             }
                             else
                             {
@@ -531,6 +530,8 @@ namespace IxsaVo.DAL
                 }
 
                 int i = UpdateSyncResultSqlite(syncresult);
+                if (i < 0)
+                    result = -1;
 
             }
             catch (Exception ex)
@@ -540,8 +541,8 @@ namespace IxsaVo.DAL
 
                 result = -1;
             }
-            // The result is 0 when the request and local update ran, and -1 only when an exception
-            // was thrown.
+            // The result is 0 when the request and local update ran, and -1 when an exception
+            // was thrown or the local update failed.
             return result;
         }
 
@@ -553,7 +554,7 @@ namespace IxsaVo.DAL
             int mAreaId = 0;
             try
             {
-                using (var connection = new SQLiteConnection(Connections.GetSqliteConnection()))
+                using (var connection = Connections.GetSqliteConnection())
                 {
                     string query = "SELECT mAreaId FROM Inspection_Areas WHERE AreaId = @AreaId";
 
@@ -586,7 +587,7 @@ namespace IxsaVo.DAL
             int mLevelid = 0;
             try
             {
-                using (var connection = new SQLiteConnection(Connections.GetSqliteConnection()))
+                using (var connection = Connections.GetSqliteConnection())
                 {
                     string query = "SELECT mLevelId FROM Inspection_Levels WHERE LevelId = @LevelId";
 
@@ -621,7 +622,7 @@ namespace IxsaVo.DAL
             int mLevelid = 0;
             try
             {
-                using (var connection = new SQLiteConnection(Connections.GetSqliteConnection()))
+                using (var connection = Connections.GetSqliteConnection())
                 {
                     string query = "SELECT mLevelId FROM Inspection_Levels WHERE LevelName = @LevelName";
 
@@ -656,7 +657,7 @@ namespace IxsaVo.DAL
             List<int> LevelIds = new List<int>();
             try
             {
-                using (var connection = new SQLiteConnection(Connections.GetSqliteConnection()))
+                using (var connection = Connections.GetSqliteConnection())
                 {
                     string query = "SELECT mLevelId FROM Inspection_Levels WHERE mAreaId = @mAreaId";
 
@@ -796,7 +797,7 @@ namespace IxsaVo.DAL
             int aredaId = 0;
             try
             {
-                using (var connection = new SQLiteConnection(Connections.GetSqliteConnection()))
+                using (var connection = Connections.GetSqliteConnection())
                 {
                     string query = "SELECT AreaId FROM Inspection_Areas WHERE mAreaId = @mAreaId";
 
