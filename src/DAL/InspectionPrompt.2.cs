@@ -43,7 +43,7 @@ namespace IxsaVo.DAL
                             SQLiteCommand myCommand = new SQLiteCommand(checkExistsSql, con);
 
                             // Server rows without a SyncId use their server ID instead. The UPDATE
-                            // branch finds rows by SyncId, so this value is what it matches on.
+                            // branch finds rows by the same text and key rule as the check above.
                             if (string.IsNullOrEmpty(model.SyncId))
                                 model.SyncId = model.inspectionpromptID.ToString();
 
@@ -79,6 +79,8 @@ namespace IxsaVo.DAL
 
                             SQLiteDataAdapter da = new SQLiteDataAdapter(myCommand);
                             da.Fill(dt);
+                            da.Dispose();
+                            myCommand.Dispose();
 
                             // When the count comes back 0 the INSERT runs and sets CreatedOn and
                             // CreatedBy. The UPDATE leaves those columns as they were.
@@ -92,7 +94,11 @@ namespace IxsaVo.DAL
                                                              ItemTypeID = @ItemTypeID , ModifiedOn = @ModifiedOn,
                                                              ModifiedBy = @ModifiedBy, IsUpdated = 1,
                                                                 PSid=@PSid, SCSId=@SCSId, SSId=@SSId
-                                                          WHERE  SyncId  = @SyncId";
+                                                          WHERE  UPPER(TRIM(Prompt)) = UPPER(TRIM(@Prompt)) and
+                                                                 ((ItemTypeID > 0 AND ItemTypeID = @ItemTypeID) OR
+                                                                  (PSId > 0 and PSId = @PSid) OR
+                                                                  (SCSId > 0 and SCSId = @SCSId) OR
+                                                                  (SSId > 0 AND SSId = @SSId) )";
                                 }
                                 else
                                 {
@@ -168,9 +174,9 @@ namespace IxsaVo.DAL
             try
             {
                 int maxID = Convert.ToInt32(DALSQLite.GetSaclar("select max(inspectionpromptID) from Item_Inspection_Prompt", null));
-                int newID = Convert.ToInt32(DALSQLite.GetSaclar("select count(*) from Item_Inspection_Prompt where inspectionpromptID = 0", null));
+                int newID = Convert.ToInt32(DALSQLite.GetSaclar("select max(CAST(SyncId AS INTEGER)) from Item_Inspection_Prompt", null));
 
-                return maxID + newID + 1;
+                return Math.Max(maxID, newID) + 1;
             }
             catch (Exception)
             {
@@ -267,7 +273,12 @@ namespace IxsaVo.DAL
                                                              ItemTypeID = @ItemTypeID , ModifiedOn = @ModifiedOn,
                                                              ModifiedBy = @ModifiedBy, IsUpdated = 1,
                                                             PSid=@PSid, SCSId=@SCSId, SSId=@SSId
-                                                          WHERE  inspectionpromptID  = @inspectionpromptID";
+                                                          WHERE  inspectionpromptID  = @inspectionpromptID AND (@inspectionpromptID > 0 OR
+                                                                 (UPPER(TRIM(Prompt)) = UPPER(TRIM(@Prompt)) and
+                                                                 ((mItemTypeID > 0 AND mItemTypeID = @mItemTypeID) OR
+                                                                  (mPSId > 0 and mPSId = @mPSid) OR
+                                                                  (mSCSId > 0 and mSCSId = @mSCSId) OR
+                                                                  (mSSId > 0 AND mSSId = @mSSId) )))";
                             }
                             else
                             {
@@ -354,7 +365,7 @@ namespace IxsaVo.DAL
                     { "maxrecords", maxRecords }
                 };
 
-                // On failure, or on an exception (which is swallowed), the caller gets an empty
+                // On failure, or on an exception (which is logged), the caller gets an empty
                 // list and not null.
                 var response = DOSApi.Execute<InspectionPromptsListResponse>(CommonMethods.GET_INSPECTION_PROMPTS, Method.GET, "", paramsDictionary);
 
@@ -365,7 +376,7 @@ namespace IxsaVo.DAL
             }
             catch (Exception ex)
             {
-
+                CommonMethods.LogError(ex.Message, "InspectionPrompt.GetInspectionPromptsForMobile()");
             }
 
             return result;
@@ -522,7 +533,7 @@ namespace IxsaVo.DAL
 
         /// <summary>
         /// Gives the local prompt ID that has the given local result ID for this item type, or 0 if
-        /// there is none. The join is on server IDs, and the IS NOT NULL test makes the LEFT JOIN
+        /// there is none. The join is on local IDs, and the IS NOT NULL test makes the LEFT JOIN
         /// behave as an inner join.
         /// </summary>
         public int GetInspectionPromptId(int mitemTypeID, int mResId)
@@ -539,7 +550,7 @@ namespace IxsaVo.DAL
 
                 dt = DALSQLite.GetDataTable(sql: @"SELECT  prmpt.minspectionpromptID,prmpt.inspectionpromptID, inpR.mIns_res_ID, inpR.ins_res_ID ,prmpt.Prompt, inpR.Results
                                                                         FROM Item_Inspection_Prompt prmpt
-                                                                           LEFT JOIN Inspection_Results inpR on prmpt.InspectionpromptID =  inpR.InspectionpromptID AND inpR.mins_res_id =  @mResId
+                                                                           LEFT JOIN Inspection_Results inpR on prmpt.mInspectionpromptID =  inpR.mInspectionpromptID AND inpR.mins_res_id =  @mResId
                                                                         WHERE prmpt.mItemTypeID = @mitemTypeID and inpR.mins_res_id is not null  order by prmpt.Prompt"
                                                 , parameterList: parameterList);
 
@@ -730,7 +741,8 @@ namespace IxsaVo.DAL
                     using (SQLiteCommand cmd = new SQLiteCommand(con))
                     using (SQLiteTransaction objTran = con.BeginTransaction())
                     {
-                        // Each row needs both SyncId and inspectionpromptID = 0, so a result that
+                        // Each row needs SyncId and either inspectionpromptID = 0, or the same
+                        // server ID with IsUpdated = 1, so a result that
                         // was already applied, or that arrives twice, changes nothing. ItemTypeID
                         // is set twice. The COALESCE copy overwrites @LocalFKId when ItemType has
                         // a row for mItemTypeID, and otherwise keeps the current column value.
@@ -747,7 +759,7 @@ namespace IxsaVo.DAL
                                                                                             (SELECT ItemTypeID FROM ItemType WHERE mItemTypeID = Item_Inspection_Prompt.mItemTypeID),
                                                                                             ItemTypeID  -- Keep original value if subquery returns NULL
                                                                                                 )
-                                                                     where SyncID = @SyncId and inspectionpromptID = 0;";
+                                                                     where SyncID = @SyncId and (inspectionpromptID = 0 or (inspectionpromptID = @ID and IsUpdated = 1));";
 
                         foreach (SyncResult model in sycnResultlist)
                         {
