@@ -557,7 +557,7 @@ namespace IxsaVo.DAL
                                                                                Inspection_Results
                                                                               Set
                                                                                 ins_res_ID = @ins_res_ID
-                                                                                ,InspectionpromptID = @LocalFKId
+                                                                                ,InspectionpromptID = CASE WHEN @LocalFKId > 0 THEN @LocalFKId ELSE InspectionpromptID END
                                                                                 ,IsUpdated = NULL
                                                                             where mIns_res_ID = @SyncId;";
 
@@ -695,8 +695,8 @@ namespace IxsaVo.DAL
         }
         /// <summary>
         /// Posts all given results in one request under the key "inspectionResultList", then
-        /// records the server keys locally. It returns 0 even when some items failed, and -1 only
-        /// on an exception.
+        /// records the server keys locally. It returns 0 even when some items failed, and -1 on an
+        /// exception or when the server keys could not be recorded locally.
         /// </summary>
         public int Sync(List<Inspection_Results> list)
         {
@@ -732,7 +732,8 @@ namespace IxsaVo.DAL
                         }
                     }
                 }
-                UpdateInspectionResultsSyncResultSqlite(result);
+                if (UpdateInspectionResultsSyncResultSqlite(result) < 0)
+                    _recordAffected = -1;
             }
             catch (Exception e)
             {
