@@ -264,6 +264,7 @@ namespace IxsaVo.DAL
                                 lstParam.Add(new SQLiteParameter("@SyncId", item.SyncId));
                                 lstParam.Add(new SQLiteParameter("@JobNo", item.JobNo));
                                 SQLiteParameter[] arrSqlParams = (SQLiteParameter[])lstParam.ToArray();
+                                command.Parameters.Clear();
                                 command.CommandText = sqlcommand;
                                 if (arrSqlParams == null)
                                 {
@@ -375,7 +376,7 @@ namespace IxsaVo.DAL
         public List<Inspection_Results> GetUnSyncInspectionResults()
         {
             // Any exception, such as a NULL in JobNo, InspectionpromptID or the date columns that
-            // Convert cannot turn into a value, is swallowed, and the rows mapped up to that point
+            // Convert cannot turn into a value, is logged, and the rows mapped up to that point
             // are returned.
             List<Inspection_Results> lstEntity = new List<Inspection_Results>();
             try
@@ -443,6 +444,7 @@ namespace IxsaVo.DAL
             }
             catch (Exception exception)
             {
+                CommonMethods.LogError(exception.Message.ToString(), "InspectionResults.GetUnSyncInspectionResults()");
             }
             return lstEntity;
         }
@@ -555,13 +557,14 @@ namespace IxsaVo.DAL
                                     lstSQLParams.Add(new SQLiteParameter("@SyncId", Convert.ToInt32(syncResult.SyncId)));
                                     lstSQLParams.Add(new SQLiteParameter("@LocalFKId", Convert.ToInt32(syncResult.LocalFKId)));
                                     arrSqlParams = (SQLiteParameter[])lstSQLParams.ToArray();
+                                    command.Parameters.Clear();
 
                                     // Both updates run in one batch inside the transaction, so
                                     // corrective actions and their result get the server id
                                     // together. Filling ins_res_ID and clearing IsUpdated together
                                     // take the row out of both GetUnSyncInspectionResults queries.
-                                    // InspectionpromptID is overwritten with LocalFKId, which Sync
-                                    // fills with the server prompt id.
+                                    // InspectionpromptID takes LocalFKId when Sync filled it with
+                                    // a server prompt id, and otherwise keeps its stored value.
                                     command.CommandText = @"
                                                                             Update
                                                                                Corrective_Actions
@@ -573,7 +576,7 @@ namespace IxsaVo.DAL
                                                                                Inspection_Results
                                                                               Set
                                                                                 ins_res_ID = @ins_res_ID
-                                                                                ,InspectionpromptID = @LocalFKId
+                                                                                ,InspectionpromptID = CASE WHEN @LocalFKId > 0 THEN @LocalFKId ELSE InspectionpromptID END
                                                                                 ,IsUpdated = NULL
                                                                             where mIns_res_ID = @SyncId;";
 
@@ -610,7 +613,7 @@ namespace IxsaVo.DAL
         /// Uses the same selection as the parameterless overload, limited to one local item
         /// (mitemid). The mapping differs: prompt ids are copied as stored with no server lookup,
         /// and a NULL ins_res_ID leaves the property at its default instead of being set to 0.
-        /// Errors are likewise swallowed, and the rows mapped so far are returned.
+        /// Errors are likewise logged, and the rows mapped so far are returned.
         /// </summary>
         public List<Inspection_Results> GetUnSyncInspectionResults(int itemId)
         {
@@ -656,6 +659,7 @@ namespace IxsaVo.DAL
             }
             catch (Exception exception)
             {
+                CommonMethods.LogError(exception.Message.ToString(), "InspectionResults.GetUnSyncInspectionResults(itemId)");
             }
             return lstEntity;
         }
@@ -832,6 +836,7 @@ namespace IxsaVo.DAL
                                     List<SQLiteParameter> lstSQLParams = new List<SQLiteParameter>();
                                     lstSQLParams.Add(new SQLiteParameter("@mins_res_ID", syncResult.EntityId));
                                     arrSqlParams = (SQLiteParameter[])lstSQLParams.ToArray();
+                                    command.Parameters.Clear();
                                     command.CommandText = sqlcommand;
 
                                     if (arrSqlParams == null)
