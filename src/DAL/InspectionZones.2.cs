@@ -355,6 +355,7 @@ namespace IxsaVo.DAL
             catch (Exception ex)
             {
                 string msg = ex.Message;
+                CommonMethods.LogError(msg, "InspectionZones.GetInspectionZonesForMobile()", false);
             }
             return result;
         }
@@ -451,7 +452,7 @@ namespace IxsaVo.DAL
             {
                 SQLiteParameter[] parameters = new SQLiteParameter[0];
                 // Only rows with a local key are offered. Names are sorted case-insensitively.
-                DataTable dataTable = DALSQLite.GetDataTable("Select mZoneID,ZoneID,ZoneName from Inspection_Zones where mZoneID > 0  order by upper(ZoneName)", parameters);
+                DataTable dataTable = DALSQLite.GetDataTable("Select mZoneID,ZoneID,ZoneName from Inspection_Zones where mZoneID > 0 AND IFNULL(IsDelete,0) = 0  order by upper(ZoneName)", parameters);
 
                 for (int i = 0; i < dataTable.Rows.Count; i++)
                 {
@@ -466,6 +467,7 @@ namespace IxsaVo.DAL
             }
             catch (Exception ex)
             {
+                CommonMethods.LogError(ex.Message, "InspectionZones.GetZoneOptionSetToSqlite()", false);
             }
             return list;
         }
@@ -582,7 +584,8 @@ namespace IxsaVo.DAL
                         re.Save(); //just saves the SyncError
                 }
                 /* now call SQLITE PROCEDURE */
-                this.UpdateSyncResultSqlite(results);
+                if (this.UpdateSyncResultSqlite(results) < 0)
+                    res = -1;
             }
             catch (Exception ex)
             {
@@ -605,7 +608,7 @@ namespace IxsaVo.DAL
             int zoneId = 0;
             try
             {
-                using (SQLiteConnection SqlConn = new SQLiteConnection(Connections.GetSqliteConnection()))
+                using (SQLiteConnection SqlConn = Connections.GetSqliteConnection())
                 {
                     // This is an exact, case-sensitive name match. The first matching row wins,
                     // and 0 means not found or an error.
