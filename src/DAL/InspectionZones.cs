@@ -47,13 +47,16 @@ namespace IxsaVo.DAL
                             {
                                 List<SQLiteParameter> parameters = new List<SQLiteParameter>();
                                 DataTable isExists = new DataTable();
-                                SQLiteCommand ocmdCount = new SQLiteCommand(cellCount, oCn);
-                                // Rows coming from the server have no local SyncId, so the server
-                                // ZoneID doubles as one. For example, ZoneID 42 is stored with
-                                // SyncId "42".
-                                if (string.IsNullOrEmpty(model.SyncId)) model.SyncId = model.ZoneID.ToString();
-                                ocmdCount.Parameters.AddWithValue("@ZoneID", model.ZoneID);
-                                new SQLiteDataAdapter(ocmdCount).Fill(isExists);
+                                using (SQLiteCommand ocmdCount = new SQLiteCommand(cellCount, oCn))
+                                {
+                                    // Rows coming from the server have no local SyncId, so the server
+                                    // ZoneID doubles as one. For example, ZoneID 42 is stored with
+                                    // SyncId "42".
+                                    if (string.IsNullOrEmpty(model.SyncId)) model.SyncId = model.ZoneID.ToString();
+                                    ocmdCount.Parameters.AddWithValue("@ZoneID", model.ZoneID);
+                                    using (SQLiteDataAdapter countAdapter = new SQLiteDataAdapter(ocmdCount))
+                                        countAdapter.Fill(isExists);
+                                }
                                 if (isExists.Rows.Count > 0)
                                 {
                                     if (Convert.ToInt32(isExists.Rows[0]["IsExists"]) > 0)
@@ -418,7 +421,7 @@ namespace IxsaVo.DAL
             try
             {
                 SQLiteParameter[] _params = new SQLiteParameter[0];
-                DataTable lcDs = DALSQLite.GetDataTable(@"Select mZoneID,ZoneID,ZoneName from Inspection_Zones where mZoneID > 0  order by upper(ZoneName)", _params);
+                DataTable lcDs = DALSQLite.GetDataTable(@"Select mZoneID,ZoneID,ZoneName from Inspection_Zones where mZoneID > 0 AND IFNULL(IsDelete,0) = 0  order by upper(ZoneName)", _params);
 
                 for (int i = 0; i < lcDs.Rows.Count; i++)
                 {
@@ -507,6 +510,7 @@ namespace IxsaVo.DAL
                 catch (Exception ex)
                 {
                     created = -1;
+                    CommonMethods.LogError(ex.Message, "InspectionZones.UpdateSyncResultSqlite()");
                 }
                 finally { SQLiteConnection.ClearAllPools(); }
             }
@@ -532,7 +536,8 @@ namespace IxsaVo.DAL
                     if (syncResult.ErrorOccured)
                         syncResult.Save();
                 }
-                UpdateSyncResultSqlite(result);
+                if (UpdateSyncResultSqlite(result) < 0)
+                    created = -1;
             }
             catch (Exception ex)
             {
@@ -554,7 +559,7 @@ namespace IxsaVo.DAL
             try
             {
 
-                using (SQLiteConnection connection = new SQLiteConnection(Connections.GetSqliteConnection()))
+                using (SQLiteConnection connection = Connections.GetSqliteConnection())
                 {
                     string query = "SELECT mZoneID FROM Inspection_Zones WHERE ZoneName = @ZoneName";
 
