@@ -35,6 +35,7 @@ namespace IxsaVo.DAL
         {
             // Inserts or updates only the entries flagged isCUPic, all in one transaction. The
             // same list is returned with local ids and normalized paths filled in.
+            var savedState = new List<Tuple<Inspection_Item_PicturesModel, int>>();
             using (var connection = Connections.GetSqliteConnection())
             {
                 try
@@ -47,6 +48,7 @@ namespace IxsaVo.DAL
                         {
                             if (e.isCUPic)
                             {
+                                savedState.Add(Tuple.Create(e, e.mPictureId));
                                 var parmsList = new List<SQLiteParameter>();
 
                                 // Both audit pairs are stamped on every save, but the update
@@ -172,7 +174,12 @@ namespace IxsaVo.DAL
                 catch (Exception ex)
                 {
                     // Errors are logged and swallowed. The list is still returned, and entries
-                    // handled before the failure already hold their new mPictureId.
+                    // handled before the failure get back their previous mPictureId and save flag.
+                    foreach (var s in savedState)
+                    {
+                        s.Item1.mPictureId = s.Item2;
+                        s.Item1.isCUPic = true;
+                    }
                     CommonMethods.LogError(ex.Message, "InspectionItemPictures.BulkInsert()");
                 }
             }
@@ -760,6 +767,7 @@ namespace IxsaVo.DAL
                     string proc = "[dbo].[usp_InsertOrUpdateInspection_Item_Pictures]";
                     foreach (var e in inspectionItempic)
                     {
+                        modl = new ImageModel();
                         SyncResult sycnModel = new SyncResult()
                         {
                             EntityName = ENTITY_ITEMS_PICTURES
@@ -803,8 +811,7 @@ namespace IxsaVo.DAL
                             SqlParameter picture = new SqlParameter("@picture", SqlDbType.NVarChar);
                             picture.Direction = ParameterDirection.Input;
                             // For a new picture no upload has happened yet, so these values come
-                            // from an empty ImageModel, or from the previous picture's upload when
-                            // one came earlier in the loop.
+                            // from an empty ImageModel.
                             picture.Value = modl.ImageName;
                             comm.Parameters.Add(picture);
 
@@ -996,8 +1003,7 @@ namespace IxsaVo.DAL
         public void UpdateInspection_itemPictures(SqlConnection conn, Inspection_Item_PicturesModel pictureModel)
         {
             // The image is uploaded first and the server row is then pointed at the returned name,
-            // URL and thumbnail URL. Every failure is swallowed, so the caller cannot tell whether
-            // the paths were updated.
+            // URL and thumbnail URL. Every failure is logged and passed on to the caller.
             try
             {
                 // When there is no Base64 in memory, the file on disk is used, matching the read
@@ -1054,8 +1060,10 @@ namespace IxsaVo.DAL
                 }
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                CommonMethods.LogError(ex.Message, "Inspection_Item_Pictures.UpdateInspection_itemPictures");
+                throw;
             }
 
         }
