@@ -57,11 +57,12 @@ namespace IxsaVo.DAL
         /// by the normalized local path, audit fields stamped and isCUPic cleared. Items with
         /// mPictureId &lt;= 0 are inserted and the rest update the row with that mPictureId. An
         /// empty list commits an empty transaction and comes back unchanged. On any exception the
-        /// message is logged, nothing is committed, and the list is still returned with the
-        /// in-memory changes made before the failure.
+        /// message is logged, nothing is committed, and the items already processed get back their
+        /// original mPictureId and isCUPic flag before the list is returned.
         /// </summary>
         public List<Inspection_Item_PicturesModel> AddUpdateInspectionItemPicturesSqlite(List<Inspection_Item_PicturesModel> inspItmPiclist)
         {
+            var originalIds = new List<KeyValuePair<Inspection_Item_PicturesModel, int>>();
             // BeginTransaction below needs this connection to be open already.
             using (SQLiteConnection Connection = Connections.GetSqliteConnection())
             {
@@ -80,6 +81,7 @@ namespace IxsaVo.DAL
                                 //we are not checking existing data here, code for the same is implemented at upper level
                                 if (item.isCUPic)
                                 {
+                                    originalIds.Add(new KeyValuePair<Inspection_Item_PicturesModel, int>(item, item.mPictureId));
                                     List<SQLiteParameter> Parameteres = new List<SQLiteParameter>();
                                     // The Created and Modified fields are both stamped with the
                                     // logged-in user and the local time on every save. The UPDATE
@@ -236,9 +238,14 @@ namespace IxsaVo.DAL
                 }
                 catch (Exception ex)
                 {
-                    // Only the exception message is logged; the caller is not told that the save
-                    // failed.
+                    // The exception message is logged and the processed items get back their
+                    // original key and save flag, so they still show as unsaved.
                     CommonMethods.LogError(ex.Message, "InspectionItemPictures.BulkInsert()", false);
+                    foreach (var pair in originalIds)
+                    {
+                        pair.Key.mPictureId = pair.Value;
+                        pair.Key.isCUPic = true;
+                    }
                 }
                 finally
                 {
@@ -586,8 +593,8 @@ namespace IxsaVo.DAL
         /// <summary>
         /// Reads every row that has never reached the server (PictureId NULL) or was edited locally
         /// since its last sync (IsUpdated = 1). Deleted rows are not filtered out. Each row becomes
-        /// a model whose ImageBase64 is ready for upload. Any exception ends the read silently and
-        /// returns the rows built up to that point, so a bad row hides every row after it.
+        /// a model whose ImageBase64 is ready for upload. A row that cannot be read is logged and
+        /// skipped, and any other exception is logged and returns the rows built up to that point.
         /// </summary>
         public List<Inspection_Item_PicturesModel> GetUnSyncInspectionItemsPic()
         {
@@ -603,6 +610,8 @@ namespace IxsaVo.DAL
                                                                 Where PictureId IS NULL OR IsUpdated = 1", objParam);
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
+                    try
+                    {
                     Inspection_Item_PicturesModel item = new Inspection_Item_PicturesModel();
                     // Optional columns are copied only when they are not NULL, so the model keeps
                     // its default for them.
@@ -611,8 +620,8 @@ namespace IxsaVo.DAL
                         item.ItemId = Convert.ToInt32(dt.Rows[i]["ItemId"]);
                     }
                     // mItemId, mPictureId, CreatedOn and ModifiedOn are converted without a NULL
-                    // check, and Convert throws on DBNull. A row missing one of them stops the
-                    // whole read.
+                    // check, and Convert throws on DBNull. A row missing one of them is logged and
+                    // skipped.
                     item.mItemId = Convert.ToInt32(dt.Rows[i]["mItemId"]);
                     if (dt.Rows[i]["PictureId"] != DBNull.Value)
                     {
@@ -670,6 +679,11 @@ namespace IxsaVo.DAL
                     item.ModifiedBy = dt.Rows[i]["ModifiedBy"].ToString();
                     item.Comments = dt.Rows[i]["Comments"].ToString();
                     InspectionItemspicsList.Add(item);
+                    }
+                    catch (Exception rowEx)
+                    {
+                        CommonMethods.LogError(rowEx.Message, "Inspection_Item_Pictures.GetUnSyncInspectionItemsPic", false);
+                    }
                 }
 
 
@@ -677,13 +691,14 @@ namespace IxsaVo.DAL
             catch (Exception Ex)
             {
                 string msg = Ex.Message;
+                CommonMethods.LogError(msg, "Inspection_Item_Pictures.GetUnSyncInspectionItemsPic", false);
             }
             return InspectionItemspicsList;
         }
         /// <summary>
-        /// Same read as the overload above, limited to one local item through mItemId. Unlike that
-        /// overload, it swallows errors without logging them, and any failure returns the rows read
-        /// so far.
+        /// Same read as the overload above, limited to one local item through mItemId. Like that
+        /// overload, a row that cannot be read is logged and skipped, and any other failure is
+        /// logged and returns the rows read so far.
         /// </summary>
         public List<Inspection_Item_PicturesModel> GetUnSyncInspectionItemsPic(int itemid)
         {
@@ -702,6 +717,8 @@ namespace IxsaVo.DAL
                                                                   AND (PictureId IS NULL OR IsUpdated = 1)", objParam);
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
+                    try
+                    {
                     Inspection_Item_PicturesModel item = new Inspection_Item_PicturesModel();
 
                     if (dt.Rows[i]["ItemId"] != DBNull.Value)
@@ -761,13 +778,18 @@ namespace IxsaVo.DAL
                     item.ModifiedBy = dt.Rows[i]["ModifiedBy"].ToString();
                     item.Comments = dt.Rows[i]["Comments"].ToString();
                     InspectionItemspicsList.Add(item);
+                    }
+                    catch (Exception rowEx)
+                    {
+                        CommonMethods.LogError(rowEx.Message, "Inspection_Item_Pictures.GetUnSyncInspectionItemsPic(itemid)", false);
+                    }
                 }
 
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                CommonMethods.LogError(ex.Message, "Inspection_Item_Pictures.GetUnSyncInspectionItemsPic(itemid)", false);
             }
             return InspectionItemspicsList;
         }
@@ -865,6 +887,7 @@ namespace IxsaVo.DAL
                     string qry = "[dbo].[usp_InsertOrUpdateInspection_Item_Pictures]";
                     foreach (var item in inspectionItempic)
                     {
+                        imageResult = new ImageModel();
                         var _syncResult = new SyncResult { EntityName = ENTITY_ITEMS_PICTURES };
                         // SyncId carries the local key, which
                         // UpdateInpsectionItemPicSyncResultSqlite uses to find the row when the
@@ -952,8 +975,8 @@ namespace IxsaVo.DAL
                                 item.Picture = PicId.ToString();
                                 item.PictureId = PicId;
                                 // That upload runs on the same open connection, and any failure
-                                // inside it is swallowed, so the result recorded below still
-                                // counts as a success.
+                                // inside it is rethrown, which stops the batch and records an
+                                // error result.
                                 UpdateInspection_itemPictures(Connection, item);
                             }
 
@@ -1111,8 +1134,8 @@ namespace IxsaVo.DAL
         /// Uploads a picture's image to the server and then records the name and URLs that come
         /// back through a second stored procedure. SaveInspectionItemsPicForMobile calls it after
         /// setting both Picture and PictureId to the new server id, so the image is stored under
-        /// that id. Every exception is swallowed without logging, so a failed upload or update is
-        /// not visible to the caller.
+        /// that id. Every exception is logged and rethrown, so a failed upload or update is
+        /// visible to the caller.
         /// </summary>
         public void UpdateInspection_itemPictures(SqlConnection conn, Inspection_Item_PicturesModel pictureModel)
         {
@@ -1169,7 +1192,8 @@ namespace IxsaVo.DAL
             }
             catch (Exception Ex)
             {
-
+                CommonMethods.LogError(Ex.Message, "Inspection_Item_Pictures.UpdateInspection_itemPictures", false);
+                throw;
             }
         }
 
