@@ -445,11 +445,11 @@ namespace IxsaVo.DAL
 
             using (SqlConnection connection = Connections.GetConnection())
             {
-                List<Entity> correctiveActionsList = new List<Entity>();
-                List<Entity> corrective_Action_PicturesList = new List<Entity>();
-                List<Entity> clientCheckList = new List<Entity>();
                 foreach (var item in deleteInspectionItem)
                 {
+                    List<Entity> correctiveActionsList = new List<Entity>();
+                    List<Entity> corrective_Action_PicturesList = new List<Entity>();
+                    List<Entity> clientCheckList = new List<Entity>();
                     SyncResult sync = new SyncResult() { EntityName = "INSPECTION_ITEMS" };
                     sync.EntityId = item.Id.ToString();
                     try
@@ -1201,12 +1201,12 @@ namespace IxsaVo.DAL
                              OR @search IS NULL OR @search = '') 
                             AND IsDeleted IS NULL";
 
-                if (zoneId.HasValue)
+                if (zoneId > 0)
                 {
                     query += " AND inpz.mZoneID = @zoneId";
 
                 }
-                if (areaId.HasValue)
+                if (areaId > 0)
                 {
                     query += " AND inpa.mAreaId = @areaId";
                 }
@@ -1252,11 +1252,11 @@ namespace IxsaVo.DAL
                          OR strftime('%d-%m-%Y', item.InspectionFrequency) LIKE @search
                          OR @search IS NULL OR @search = '') 
                         AND IsDeleted IS NULL";
-                if (zoneId.HasValue)
+                if (zoneId > 0)
                 {
                     query += " AND inpz.mZoneID = @zoneId";
                 }
-                if (areaId.HasValue)
+                if (areaId > 0)
                 {
                     query += " AND inpa.mAreaId = @areaId";
                 }
@@ -1790,6 +1790,8 @@ namespace IxsaVo.DAL
                 for (int i = 0; i < _tbl.Rows.Count; i++)
                 {
                     Inspection_ItemsModel m = new Inspection_ItemsModel();
+                    try
+                    {
 
                     if (_tbl.Rows[i]["ItemId"] != DBNull.Value)
                     {
@@ -1817,7 +1819,7 @@ namespace IxsaVo.DAL
                         m.SyncId = _tbl.Rows[i]["SyncId"].ToString();
                     }
                     // mStandardId must not be NULL here. Convert.ToInt32 of DBNull throws, and the
-                    // catch below then returns only the rows read so far.
+                    // catch below then logs the error and skips only this row.
                     if (Convert.ToInt32(_tbl.Rows[i]["mStandardId"]) > 0 && (m.StandardId == 0 || m.StandardId == null))
                     {
                         m.StandardId = CommonDAL.GetStandardIdIDByPK(Convert.ToInt32(_tbl.Rows[i]["mStandardId"]));
@@ -1878,10 +1880,16 @@ namespace IxsaVo.DAL
                     m.CreatedBy = _tbl.Rows[i]["CreatedBy"].ToString();
                     m.ModifiedBy = _tbl.Rows[i]["ModifiedBy"].ToString();
                     list.Add(m);
+                    }
+                    catch (Exception rowEx)
+                    {
+                        CommonMethods.LogError(rowEx.Message, "InspectionItems.GetUnSyncInspectionItems()", false);
+                    }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                CommonMethods.LogError(ex.Message, "InspectionItems.GetUnSyncInspectionItems()", false);
             }
             return list;
         }
@@ -1934,7 +1942,7 @@ namespace IxsaVo.DAL
                     {
                         m.SyncId = _tbl.Rows[i]["SyncId"].ToString();
                     }
-                    if (m.mStandardId > 0 && m.StandardId == 0)
+                    if (_tbl.Rows[i]["mStandardId"] != DBNull.Value && Convert.ToInt32(_tbl.Rows[i]["mStandardId"]) > 0 && (m.StandardId == 0 || m.StandardId == null))
                     {
                         m.StandardId = CommonDAL.GetStandardIdIDByPK(Convert.ToInt32(_tbl.Rows[i]["mStandardId"]));
                         m.mStandardId = Convert.ToInt32(_tbl.Rows[i]["mStandardId"]);
