@@ -469,6 +469,9 @@ namespace IxsaVo.DAL
                 foreach (Entity entity in deleteInspectionItem)
                 {
                     SyncResult syncResult = new SyncResult() { EntityName = "INSPECTION_ITEMS" };
+                    listcArIds.Clear();
+                    listCloseCars.Clear();
+                    listIds.Clear();
                     syncResult.EntityId = entity.Id.ToString();
 
                     try
@@ -2877,8 +2880,8 @@ namespace IxsaVo.DAL
                         result.Errors.Add(ConnectionIssueType.PoorConnection);
                         result.ErrorDetails.Add(new IxsaVo.Model.SyncErrorInfo()
                         {
-                            ErrorType = ConnectionIssueType.ServerSyncError,
-                            ErrorMessage = GetMessageDetail(ConnectionIssueType.ServerSyncError)
+                            ErrorType = ConnectionIssueType.PoorConnection,
+                            ErrorMessage = GetMessageDetail(ConnectionIssueType.PoorConnection)
                         });
                         result.FailedCount += itemSublist.Count;
                         CommonMethods.LogError(ConnectionIssueType.PoorConnection.ToString() + " - " + ex.Message, "InspectionItems.Sync() - SocketException");
