@@ -39,15 +39,17 @@ namespace IxsaVo.DAL
                             string existsSqlCmd = "SELECT count(*) As IsExists From Inspector where InspectorId = @InspectorId";
                             string satement = null;
                             // One shared command is reused for every item. Its parameter
-                            // collection is never cleared, so later items append to the earlier
-                            // parameters.
+                            // collection is cleared before each item's parameters are added.
                             foreach (var item in inspectorList)
                             {
                                 DataTable dt = new DataTable();
-                                SQLiteCommand cmdd = new SQLiteCommand(existsSqlCmd, conn);
-                                cmdd.Parameters.AddWithValue("@InspectorId", item.InspectorId);
+                                using (SQLiteCommand cmdd = new SQLiteCommand(existsSqlCmd, conn))
+                                using (SQLiteDataAdapter adapter = new SQLiteDataAdapter(cmdd))
+                                {
+                                    cmdd.Parameters.AddWithValue("@InspectorId", item.InspectorId);
 
-                                new SQLiteDataAdapter(cmdd).Fill(dt);
+                                    adapter.Fill(dt);
+                                }
                                 // A count(*) query always yields one row, so this test only guards
                                 // against a failed fill.
                                 if (dt.Rows.Count > 0)
@@ -82,6 +84,7 @@ namespace IxsaVo.DAL
 
                                 SQLiteParameter[] parameters = list.ToArray();
                                 cmd.CommandText = satement;
+                                cmd.Parameters.Clear();
                                 if (parameters == null || parameters.Length == 0)
                                 {
                                     ret = cmd.ExecuteNonQuery();
@@ -148,6 +151,7 @@ namespace IxsaVo.DAL
             }
             catch (Exception ex)
             {
+                CommonMethods.LogError(ex.Message, "Inspector.GetInpectors()");
             }
 
             return inspectorlist;
@@ -179,6 +183,7 @@ namespace IxsaVo.DAL
             }
             catch (Exception ex)
             {
+                CommonMethods.LogError(ex.Message, "Inspector.GetInspectorId()");
             }
             return inspectorId;
         }
