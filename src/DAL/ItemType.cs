@@ -51,7 +51,9 @@ namespace IxsaVo.DAL
                                 cmdd.Parameters.AddWithValue("@ItemTypeName", item.Name);
 
 
-                                new SQLiteDataAdapter(cmdd).Fill(dt);
+                                using (var da = new SQLiteDataAdapter(cmdd))
+                                    da.Fill(dt);
+                                cmdd.Dispose();
                                 if (dt.Rows.Count > 0)
                                 {
                                     if (Convert.ToInt32(dt.Rows[0]["IsExists"]) > 0)
@@ -62,7 +64,7 @@ namespace IxsaVo.DAL
                                         satement = @"Update ItemType
                                                             SET
                                                              Name = @Name , ModifiedOn = @ModifiedOn ,
-                                                            ModifiedBy = @ModifiedBy, IsUpdated = 1
+                                                            ModifiedBy = @ModifiedBy, IsUpdated = 0
                                                          WHERE ItemTypeID = @ItemTypeID";
                                     }
                                     else
@@ -91,9 +93,9 @@ namespace IxsaVo.DAL
                                 }
                                 else
                                 {
-                                    // Parameters accumulate on the shared command across items.
-                                    // SQLite binds the first match by name, so values from earlier
-                                    // items can shadow later ones.
+                                    // The shared command's parameters are cleared before each
+                                    // item is bound.
+                                    cmd.Parameters.Clear();
                                     cmd.Parameters.AddRange(parameters);
                                     ret = cmd.ExecuteNonQuery();
                                 }
@@ -433,8 +435,8 @@ namespace IxsaVo.DAL
 
         /// <summary>
         /// Applies the server's sync replies and skips failed ones. Each success writes the server
-        /// id and clears IsUpdated, but only on a row whose ItemTypeID is still 0. Edits to rows
-        /// that are already synced are therefore not reset here.
+        /// id and clears IsUpdated, but only on a row whose ItemTypeID is still 0 or already
+        /// equals the returned server id.
         /// </summary>
         public int UpdateSyncResultSqlite(List<SyncResult> sycnResultlist)
         {
@@ -465,7 +467,8 @@ namespace IxsaVo.DAL
                                                                                ItemType
                                                                               Set IsUpdated = 0,
                                                                                 ItemTypeID = @ID
-                                                                             where SyncID = @SyncId and ItemTypeID = 0;";
+                                                                             where SyncID = @SyncId and (ItemTypeID = 0 or ItemTypeID = @ID);";
+                                    cmd.Parameters.Clear();
                                     if (parameters == null || parameters.Length == 0)
                                     {
                                         ret = cmd.ExecuteNonQuery();
