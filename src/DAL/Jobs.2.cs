@@ -287,8 +287,9 @@ namespace IxsaVo.DAL
                     options.Add(opt1);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                CommonMethods.LogError(ex.Message, "Jobs.GetJobOptionSetByRigIdToSqlite()", false);
 
 
             }
