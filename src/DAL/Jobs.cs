@@ -143,6 +143,8 @@ namespace IxsaVo.DAL
 
                                 System.Data.SQLite.SQLiteDataAdapter dataAdapter = new System.Data.SQLite.SQLiteDataAdapter(sqliteCommand);
                                 dataAdapter.Fill(dt);
+                                dataAdapter.Dispose();
+                                sqliteCommand.Dispose();
 
                                 if (dt.Rows.Count > 0)
                                 {
@@ -218,6 +220,7 @@ namespace IxsaVo.DAL
 
                 catch (Exception ex)
                 {
+                    Common.CommonMethods.LogError(ex.Message, "Jobs.BulkInsertUpdateJobSqlite()", false);
                     iResult = -1;
                 }
 
