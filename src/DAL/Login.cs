@@ -83,9 +83,9 @@ namespace IxsaVo.DAL
                     response = user;
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                return response;
+                CommonMethods.LogError(ex.Message, "Login.ValidateUser()", false);
             }
             return response;
 
