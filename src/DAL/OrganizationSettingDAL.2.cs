@@ -163,7 +163,7 @@ namespace IxsaVo.DAL
             }
             catch (Exception ex)
             {
-                var abc = ex.Message;
+                CommonMethods.LogError(ex.Message, "OrganizationSetting.Fetch", false);
             }
             return settingsResponse;
         }
@@ -174,7 +174,7 @@ namespace IxsaVo.DAL
             string query = "SELECT OrganiztionLogo1URL FROM OrganizationSetting LIMIT 1";
             try
             {
-                using (SQLiteConnection connection = new SQLiteConnection(Connections.GetSqliteConnection()))
+                using (SQLiteConnection connection = Connections.GetSqliteConnection())
                 {
                     using (SQLiteCommand command = new SQLiteCommand(query, connection))
                     {
