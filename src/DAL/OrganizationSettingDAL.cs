@@ -31,11 +31,15 @@ namespace IxsaVo.DAL
                             var insertParams = new List<System.Data.SQLite.SQLiteParameter>();
 
                             var dt = new DataTable();
-                            System.Data.SQLite.SQLiteCommand sqliteCommand = new System.Data.SQLite.SQLiteCommand(existsQueryString, dbConnection);
-                            sqliteCommand.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@OrganizationId", model.OrganizationId));
+                            using (System.Data.SQLite.SQLiteCommand sqliteCommand = new System.Data.SQLite.SQLiteCommand(existsQueryString, dbConnection))
+                            {
+                                sqliteCommand.Parameters.Add(new System.Data.SQLite.SQLiteParameter("@OrganizationId", model.OrganizationId));
 
-                            System.Data.SQLite.SQLiteDataAdapter dataAdapter = new System.Data.SQLite.SQLiteDataAdapter(sqliteCommand);
-                            dataAdapter.Fill(dt);
+                                using (System.Data.SQLite.SQLiteDataAdapter dataAdapter = new System.Data.SQLite.SQLiteDataAdapter(sqliteCommand))
+                                {
+                                    dataAdapter.Fill(dt);
+                                }
+                            }
 
                             if (dt.Rows.Count > 0)
                             {
@@ -178,8 +182,6 @@ namespace IxsaVo.DAL
         public OrganizationSettingsResponse Fetch()
         {
 
-            this.ClearTable();
-
             OrganizationSettingsResponse os = new OrganizationSettingsResponse { OrganizationSettings = new List<OrganizationSetting>() };
 
             try
@@ -188,6 +190,7 @@ namespace IxsaVo.DAL
 
                 if (_org.Success)
                 {
+                    this.ClearTable();
                     os = _org;
                     foreach (var item in os.OrganizationSettings)
                     {
@@ -199,6 +202,7 @@ namespace IxsaVo.DAL
             catch (Exception ex)
             {
                 string message = ex.Message;
+                CommonMethods.LogError(message, "OrganizationSetting.Fetch", false);
             }
 
             return os;
@@ -212,7 +216,7 @@ namespace IxsaVo.DAL
 
             try
             {
-                using (var dbConnection = new System.Data.SQLite.SQLiteConnection(Common.Connections.GetSqliteConnection()))
+                using (var dbConnection = Common.Connections.GetSqliteConnection())
                 {
 
                     using (var command = new System.Data.SQLite.SQLiteCommand(query, dbConnection))
