@@ -56,7 +56,9 @@ namespace IxsaVo.DAL
                                     if (string.IsNullOrEmpty(model.SyncId))
                                         model.SyncId = model.Id.ToString();
                                     sqlcmd.Parameters.AddWithValue("@Name", model.Name);
-                                    new SQLiteDataAdapter(sqlcmd).Fill(dt);
+                                    using (sqlcmd)
+                                    using (var da = new SQLiteDataAdapter(sqlcmd))
+                                        da.Fill(dt);
 
                                     // COUNT(*) always returns one row, so this check always passes
                                     // and query is never left null here.
@@ -100,9 +102,9 @@ namespace IxsaVo.DAL
                                     else
                                     {
                                         // The same cmd is reused for every item, and AddRange
-                                        // appends to its parameter collection. Later items
-                                        // therefore add the same names again beside the earlier
-                                        // ones.
+                                        // appends to its parameter collection, so the earlier
+                                        // item's parameters are cleared first.
+                                        cmd.Parameters.Clear();
                                         cmd.Parameters.AddRange(parms);
                                         retval = cmd.ExecuteNonQuery();
                                     }
@@ -186,9 +188,9 @@ namespace IxsaVo.DAL
 
                             if (dt.Rows.Count > 0)
                             {
-                                if (Convert.ToInt32(dt.Rows[0]["IsExists"]) > 0)
+                                if (model.mPSId > 0 || Convert.ToInt32(dt.Rows[0]["IsExists"]) > 0)
                                 {
-                                    // An existing name updates the row picked by mPSId, which
+                                    // An edit or an existing name updates the row picked by mPSId, which
                                     // comes from the caller's model, not from the matched row.
                                     // SyncId is not changed here.
                                     query = @"Update
@@ -431,8 +433,9 @@ namespace IxsaVo.DAL
                                     }
                                     else
                                     {
-                                        // As in the bulk upsert, parameters pile up on the reused
-                                        // command across the loop.
+                                        // As in the bulk upsert, the reused command is cleared
+                                        // before each result's parameters are added.
+                                        cmd.Parameters.Clear();
                                         cmd.Parameters.AddRange(parms);
                                         retval = cmd.ExecuteNonQuery();
                                     }
@@ -473,9 +476,9 @@ namespace IxsaVo.DAL
                     if (syncresultobj.ErrorOccured)
                         syncresultobj.Save();
                 }
-                // The result of the write-back is not checked, so the method returns 0 even if the
-                // local update fails.
-                UpdateSyncResultSqlite(result);
+                // A failed local write-back is reported as -1.
+                if (UpdateSyncResultSqlite(result) < 0)
+                    retval = -1;
             }
             catch (Exception ex)
             {
