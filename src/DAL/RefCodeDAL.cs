@@ -149,6 +149,7 @@ namespace IxsaVo.DAL
             {
 
                 string errorMsg = ex.Message;
+                CommonMethods.LogError(errorMsg, "ReferenceCode.Fetch()", false);
 
                 // Returns null on any exception, including a null reply.
                 return null;
@@ -179,7 +180,7 @@ namespace IxsaVo.DAL
             }
             catch (Exception ex)
             {
-
+                CommonMethods.LogError(ex.Message, "ReferenceCode.GetOptionSet()", false);
             }
 
 
