@@ -59,20 +59,22 @@ namespace IxsaVo.DAL
                                     model.SyncId = model.RefCodeId;
                                 existCommand.Parameters.AddWithValue("@RefCodeId", model.RefCodeId);
 
-                                new SQLiteDataAdapter(existCommand).Fill(dataTable);
+                                using (SQLiteDataAdapter existAdapter = new SQLiteDataAdapter(existCommand))
+                                    existAdapter.Fill(dataTable);
+                                existCommand.Dispose();
                                 // A count query always returns one row, so this guard only matters
                                 // if the query itself changes.
                                 if (dataTable.Rows.Count > 0)
                                 {
                                     if (Convert.ToInt32(dataTable.Rows[0]["IsExists"]) > 0)
                                     {
-                                        // IsUpdated = 1 queues the row for upload again, even
-                                        // though this batch came from the server. The UPDATE
+                                        // IsUpdated = 0 marks the row as matching the server,
+                                        // since this batch came from the server. The UPDATE
                                         // ignores @SyncId and the creation fields.
                                         queryStringInsert = @"Update ReferenceCode
                                                             SET
                                                              RefCode = @RefCode , ModifiedOn = @ModifiedOn ,
-                                                            ModifiedBy = @ModifiedBy, IsUpdated = 1
+                                                            ModifiedBy = @ModifiedBy, IsUpdated = 0
                                                          WHERE RefCodeId = @RefCodeId";
 
                                     }
@@ -460,15 +462,15 @@ namespace IxsaVo.DAL
                                     paraList.Add(new SQLiteParameter("@ID", Convert.ToInt32(item.EntityId)));
                                     paraList.Add(new SQLiteParameter("@SyncID", Convert.ToInt32(item.SyncId)));
                                     SQLiteParameter[] paramsArray = paraList.ToArray();
-                                    // The "RefCodeId = 0" condition keeps a result from being
-                                    // applied twice. Edited rows that already have an id are not
-                                    // cleared by this statement.
+                                    // The RefCodeId condition limits a result to a pending row or
+                                    // the row that already holds the same server id. Edited rows
+                                    // that already have an id are cleared by this statement too.
                                     queryString = @"
                                                                             Update
                                                                                ReferenceCode
                                                                               Set IsUpdated = 0,
                                                                                 RefCodeId = @ID
-                                                                             where SyncID = @SyncId and RefCodeId = 0;";
+                                                                             where SyncID = @SyncId and (RefCodeId = 0 or RefCodeId = @ID);";
                                     #endregion
                                     insertCommand.CommandText = queryString;
                                     if (paramsArray == null || paramsArray.Length == 0)
@@ -491,8 +493,9 @@ namespace IxsaVo.DAL
                 }
                 catch (Exception ex)
                 {
-                    // Unlike the other methods, this failure is not logged.
+                    // As in the other methods, this failure is logged.
                     String errorMessage = ex.Message;
+                    CommonMethods.LogError(errorMessage, "ReferenceCode.UpdateSyncResultSqlite()", false);
                     retResult = -1;
                 }
                 finally
@@ -506,7 +509,7 @@ namespace IxsaVo.DAL
         }
         /// <summary>
         /// Uploads pending codes and then records the server ids. It returns 0 on success,
-        /// including when the write-back itself failed, and -1 if the call or parsing throws.
+        /// and -1 if the call or parsing throws or the write-back itself failed.
         /// </summary>
         public int Sync(List<ReferenceCodeRequestModel> list)
         {
@@ -527,7 +530,8 @@ namespace IxsaVo.DAL
                     if (item.ErrorOccured)
                         item.Save();
                 }
-                UpdateSyncResultSqlite(syncResults);
+                if (UpdateSyncResultSqlite(syncResults) < 0)
+                    result = -1;
             }
             catch (Exception ex)
             {
