@@ -27,7 +27,7 @@ namespace IxsaVo.DAL
 
         /// <summary>
         /// Upserts every incoming item in one transaction. Each item's RefCodeId is counted first.
-        /// An existing row gets its RefCode and modified fields overwritten and IsUpdated set to 1,
+        /// An existing row gets its RefCode and modified fields overwritten and IsUpdated set to 0,
         /// and a missing one is inserted with the created fields too. Returns the row count of the
         /// last statement run, so 1 for a normal non-empty list and 0 for an empty one. On any
         /// exception the error is logged, nothing is committed and -1 is returned.
@@ -56,7 +56,8 @@ namespace IxsaVo.DAL
                                 cmd.Parameters.AddWithValue("@RefCodeId", refCode.RefCodeId);
                                 // COUNT(*) yields exactly one row even when nothing matches, so an
                                 // IsExists of 0 selects the INSERT branch.
-                                new SQLiteDataAdapter(cmd).Fill(dataTableCheck);
+                                using (SQLiteDataAdapter adapter = new SQLiteDataAdapter(cmd)) adapter.Fill(dataTableCheck);
+                                cmd.Dispose();
                                 if (dataTableCheck.Rows.Count > 0)
                                 {
                                     if (Convert.ToInt32(dataTableCheck.Rows[0]["IsExists"]) > 0)
@@ -64,7 +65,7 @@ namespace IxsaVo.DAL
                                         sql = @"Update ReferenceCode
                                                             SET
                                                              RefCode = @RefCode , ModifiedOn = @ModifiedOn ,
-                                                            ModifiedBy = @ModifiedBy, IsUpdated = 1
+                                                            ModifiedBy = @ModifiedBy, IsUpdated = 0
                                                          WHERE RefCodeId = @RefCodeId";
                                     }
                                     else
@@ -475,7 +476,7 @@ namespace IxsaVo.DAL
         {
             // Applies the server's answers in one transaction, skipping entries flagged
             // ErrorOccured. For each other entry, the row whose SyncID equals the entry's SyncId
-            // and whose RefCodeId is still 0 receives the EntityId and IsUpdated 0. Example:
+            // and whose RefCodeId is 0 or already the EntityId receives the EntityId and IsUpdated 0. Example:
             // SyncId 43 with EntityId 518 turns the local row (RefCodeId 0, SyncId 43) into
             // RefCodeId 518, after which it appears in pick lists. Returns the count of the last
             // update run, or -1 on an exception, which is not logged.
@@ -506,7 +507,7 @@ namespace IxsaVo.DAL
                                                                                ReferenceCode
                                                                               Set IsUpdated = 0,
                                                                                 RefCodeId = @ID
-                                                                             where SyncID = @SyncId and RefCodeId = 0;";
+                                                                             where SyncID = @SyncId and (RefCodeId = 0 or RefCodeId = @ID);";
                                     if (mypara == null || mypara.Length == 0)
                                     {
                                         result = command.ExecuteNonQuery();
