@@ -43,10 +43,12 @@ namespace IxsaVo.DAL
                                 DataTable dataTable = new DataTable();
                                 // The check shares the connection, so duplicates within the batch
                                 // become an insert followed by an update.
-                                SQLiteCommand existCommand = new SQLiteCommand(queryString, conn);
-
-                                existCommand.Parameters.AddWithValue("@RigID", model.RigID);
-                                new SQLiteDataAdapter(existCommand).Fill(dataTable);
+                                using (SQLiteCommand existCommand = new SQLiteCommand(queryString, conn))
+                                using (SQLiteDataAdapter existAdapter = new SQLiteDataAdapter(existCommand))
+                                {
+                                    existCommand.Parameters.AddWithValue("@RigID", model.RigID);
+                                    existAdapter.Fill(dataTable);
+                                }
                                 if (dataTable.Rows.Count > 0)
                                 {
                                     if (Convert.ToInt32(dataTable.Rows[0]["IsExists"]) > 0)
@@ -90,8 +92,8 @@ namespace IxsaVo.DAL
                                 else
                                 {
 
-                                    // Parameters pile up on the shared command across rigs, since
-                                    // the collection is never cleared.
+                                    // The shared command's parameters are reset for each rig.
+                                    insertCommand.Parameters.Clear();
                                     insertCommand.Parameters.AddRange(paramsArray);
                                     retResult = insertCommand.ExecuteNonQuery();
                                 }
