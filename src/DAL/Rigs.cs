@@ -50,11 +50,14 @@ namespace IxsaVo.DAL
                                 List<SQLiteParameter> para = new List<SQLiteParameter>();
 
                                 DataTable dataTableCheck = new DataTable();
-                                SQLiteCommand cmd = new SQLiteCommand(queryCheck, conn);
-                                cmd.Parameters.AddWithValue("@RigID", rig.RigID);
-                                // COUNT(*) always yields one row, so every rig goes through
-                                // exactly one of the two statements.
-                                new SQLiteDataAdapter(cmd).Fill(dataTableCheck);
+                                using (SQLiteCommand cmd = new SQLiteCommand(queryCheck, conn))
+                                using (SQLiteDataAdapter adapter = new SQLiteDataAdapter(cmd))
+                                {
+                                    cmd.Parameters.AddWithValue("@RigID", rig.RigID);
+                                    // COUNT(*) always yields one row, so every rig goes through
+                                    // exactly one of the two statements.
+                                    adapter.Fill(dataTableCheck);
+                                }
                                 if (dataTableCheck.Rows.Count > 0)
                                 {
                                     if (Convert.ToInt32(dataTableCheck.Rows[0]["IsExists"]) > 0)
@@ -94,6 +97,7 @@ namespace IxsaVo.DAL
                                 var mypara = para.ToArray();
 
                                 command.CommandText = sql;
+                                command.Parameters.Clear();
                                 if (mypara == null || mypara.Length == 0)
                                 {
                                     result = command.ExecuteNonQuery();
@@ -225,6 +229,7 @@ namespace IxsaVo.DAL
             }
             catch (Exception ex)
             {
+                CommonMethods.LogError(ex.Message, "Rigs.GetRigs()", false);
             }
 
 
