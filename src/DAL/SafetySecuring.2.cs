@@ -65,8 +65,8 @@ namespace IxsaVo.DAL
         /// <summary>
         /// Saves a list from the server in a single transaction and returns the row count of the
         /// last statement run, or -1 if any step failed. Entries whose name is null or empty are
-        /// skipped. A row counts as already present when its name matches ignoring case and
-        /// surrounding spaces. The update that follows then picks its row by SSId.
+        /// skipped. A row counts as already present when its SSId matches, and the update that
+        /// follows picks its row by that SSId.
         /// </summary>
         public int BulkInsertUpdateSqlite(List<SafetySecuringModel> securingList)
         {
@@ -79,7 +79,7 @@ namespace IxsaVo.DAL
                     {
                         using (SQLiteTransaction trans = sqliteConn.BeginTransaction())
                         {
-                            string existsQuery = "SELECT count(*) As IsExists From SafetySecuring where UPPER(TRIM(SSName)) = UPPER(TRIM(@SSName))";
+                            string existsQuery = "SELECT count(*) As IsExists From SafetySecuring where SSId = @SSId";
                             string checkExistsSql = null;
                             foreach (SafetySecuringModel pr in securingList)
                             {
@@ -93,8 +93,10 @@ namespace IxsaVo.DAL
                                     // saved row has a SyncId.
                                     if (string.IsNullOrEmpty(pr.SyncId))
                                         pr.SyncId = pr.SSId.ToString();
-                                    adcExists.Parameters.AddWithValue("@SSName", pr.SSName);
-                                    new SQLiteDataAdapter(adcExists).Fill(dt);
+                                    adcExists.Parameters.AddWithValue("@SSId", pr.SSId);
+                                    using (adcExists)
+                                    using (SQLiteDataAdapter da = new SQLiteDataAdapter(adcExists))
+                                        da.Fill(dt);
                                     // A COUNT query always returns one row, so this branch decides
                                     // between update and insert for every entry.
                                     if (dt.Rows.Count > 0)
@@ -121,8 +123,7 @@ namespace IxsaVo.DAL
                                         }
                                     }
                                     param.Add(new SQLiteParameter("@Id", pr.SSId));
-                                    // The name is stored trimmed, which matches the trimmed
-                                    // comparison used in the existence check.
+                                    // The name is stored trimmed.
                                     param.Add(new SQLiteParameter("@Name", pr.SSName.Trim()));
                                     param.Add(new SQLiteParameter("@ModifiedOn", pr.ModifiedOn));
                                     param.Add(new SQLiteParameter("@ModifiedBy", pr.ModifiedBy));
@@ -419,7 +420,7 @@ namespace IxsaVo.DAL
                                     param.Add(new SQLiteParameter("@ID", Convert.ToInt32(syncItem.EntityId)));
                                     param.Add(new SQLiteParameter("@SyncID", Convert.ToInt32(syncItem.SyncId)));
                                     SQLiteParameter[] args = param.ToArray();
-                                    // The row is matched by its local Id and only while SSId is
+                                    // The row is matched by its SyncId and only while SSId is
                                     // still 0. Applying the same result twice therefore leaves an
                                     // already synced row unchanged.
                                     cmd.CommandText = @"
@@ -427,7 +428,7 @@ namespace IxsaVo.DAL
                                                                                SafetySecuring
                                                                               Set
                                                                                 SSId = @ID
-                                                                             where ID = @SyncId and SSId = 0;";
+                                                                             where SyncId = @SyncId and SSId = 0;";
                                     if (args == null || args.Length == 0)
                                     {
                                         res = cmd.ExecuteNonQuery();
@@ -459,7 +460,7 @@ namespace IxsaVo.DAL
         /// <summary>
         /// Uploads the entries under the key "SafetySecuringlist". Failed items are saved through
         /// SyncResult.Save before the successful ones are written back. The method returns 0 even
-        /// when some items failed. It returns -1 only when the call or the write-back throws.
+        /// when some items failed. It returns -1 only when the call throws or the write-back fails.
         /// </summary>
         public int Sync(List<SafetySecuringRequestModel> list)
         {
@@ -475,7 +476,7 @@ namespace IxsaVo.DAL
                 {
                     if (item.ErrorOccured) item.Save();
                 }
-                UpdateSyncResultSqlite(syncResult);
+                if (UpdateSyncResultSqlite(syncResult) < 0) res = -1;
             }
             catch (Exception ex)
             {
