@@ -161,7 +161,7 @@ namespace IxsaVo.DAL
                         {
                             // The existence check decides between INSERT and UPDATE. Only the
                             // INSERT branch binds @Id, and only the UPDATE branch binds @mSSId.
-                            string strCheck = "SELECT count(*) As IsExists From SecondarySecuring where UPPER(Name) = @Name";
+                            string strCheck = "SELECT count(*) As IsExists From SecondarySecuring where UPPER(Name) = UPPER(@Name)";
                             string strquery = null;
                             DataTable dt = new DataTable();
                             SQLiteCommand cmdCheck = new SQLiteCommand(strCheck, connection);
@@ -184,7 +184,7 @@ namespace IxsaVo.DAL
                                                           SET
                                                             Name = @Name ,  ModifiedOn = @ModifiedOn ,
                                                            ModifiedBy = @ModifiedBy
-                                                        WHERE  mSSId = @mSSId";
+                                                        WHERE  UPPER(Name) = UPPER(@Name)";
                                     pm.Add(new SQLiteParameter("@mSSId", model.Id));
                                 }
                             }
