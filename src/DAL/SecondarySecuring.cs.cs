@@ -59,7 +59,7 @@ namespace IxsaVo.DAL
 										model.SyncId = model.Id.ToString();
 
 									cmdTest.Parameters.AddWithValue("@Name", model.Name);
-									new SQLiteDataAdapter(cmdTest).Fill(timeLineData);
+									using (cmdTest) using (SQLiteDataAdapter daTest = new SQLiteDataAdapter(cmdTest)) daTest.Fill(timeLineData);
 									// count(*) always yields one row. A count of 0 means no stored
 									// name matches, so the entry is inserted. Otherwise an UPDATE
 									// keyed on the entry's Id runs and leaves CreatedOn and
@@ -178,7 +178,7 @@ namespace IxsaVo.DAL
 					{
 						using (SQLiteTransaction transaction = conn.BeginTransaction())
 						{
-							string szTestSQL = "SELECT count(*) As IsExists From SecondarySecuring where UPPER(Name) = @Name";
+							string szTestSQL = "SELECT count(*) As IsExists From SecondarySecuring where UPPER(Name) = UPPER(@Name)";
 
 							string szSQL = null;
 							DataTable timeLineData = new DataTable();
@@ -188,8 +188,8 @@ namespace IxsaVo.DAL
 							new SQLiteDataAdapter(cmdTest).Fill(timeLineData);
 							List<SQLiteParameter> parameters = new List<SQLiteParameter>();
 							// A zero count selects an INSERT with Id 0. A non-zero count selects
-							// an UPDATE of the name and modified fields, keyed on mSSId with
-							// model.Id as its value.
+							// an UPDATE of the name and modified fields, keyed on the
+							// upper-cased name.
 							if (timeLineData.Rows.Count > 0)
 							{
 								if (Convert.ToInt32(timeLineData.Rows[0]["IsExists"]) <= 0)
@@ -206,7 +206,7 @@ namespace IxsaVo.DAL
                                                           SET
                                                             Name = @Name ,  ModifiedOn = @ModifiedOn ,
                                                            ModifiedBy = @ModifiedBy
-                                                        WHERE  mSSId = @mSSId";
+                                                        WHERE  UPPER(Name) = UPPER(@Name)";
 									parameters.Add(new SQLiteParameter("@mSSId", model.Id));
 								}
 							}
