@@ -648,9 +648,9 @@ namespace IxsaVo.DAL
                                     prms.Add(new SQLiteParameter("@LocalFKId", Convert.ToInt32(res.LocalFKId)));
                                     prms.Add(new SQLiteParameter("@LocalFKId1", Convert.ToInt32(res.LocalFKId1)));
                                     SQLiteParameter[] param = prms.ToArray();
-                                    // Only rows still at StandardId 0 with the matching SyncID are
-                                    // changed; a row that already has a StandardId is not matched
-                                    // here. The server keys written come from Sync's LocalFKId and
+                                    // Only rows with the matching SyncID that are still at
+                                    // StandardId 0 or already hold the returned id are changed.
+                                    // The server keys written come from Sync's LocalFKId and
                                     // LocalFKId1.
                                     cmd.CommandText = @"
                                                                             Update
@@ -659,7 +659,7 @@ namespace IxsaVo.DAL
                                                                                 StandardId = @ID,
                                                                                 ItemtypeID = @LocalFKId,
                                                                                 Standardtypeid = @LocalFKId1
-                                                                             where SyncID = @SyncId and StandardId = 0;";
+                                                                             where SyncID = @SyncId and (StandardId = 0 or StandardId = @ID);";
 
                                     if (param == null || param.Length == 0)
                                     {
@@ -678,6 +678,7 @@ namespace IxsaVo.DAL
                 }
                 catch (Exception ex)
                 {
+                    CommonMethods.LogError(ex.Message, "Standard.UpdateSyncResultSqlite()");
                     result = -1;
                 }
                 finally
@@ -690,8 +691,8 @@ namespace IxsaVo.DAL
 
         /// <summary>
         /// Posts the pending records, matches each result back to the sent record by SyncId, and
-        /// hands the results to UpdateSyncResultSqlite. Returns 0 whatever that update returns, and
-        /// -1 only when an exception reaches this method's catch, such as a null response.
+        /// hands the results to UpdateSyncResultSqlite. Returns 0 on success, and -1 when that
+        /// update fails or an exception reaches this method's catch, such as a null response.
         /// </summary>
         public int Sync(List<StandardRequestModel> list)
         {
@@ -743,7 +744,10 @@ namespace IxsaVo.DAL
                 }
                 // Successful results are written back only after every result has been processed,
                 // so any exception in the loop leaves the local table unchanged.
-                UpdateSyncResultSqlite(myDeserializedObjList);
+                if (UpdateSyncResultSqlite(myDeserializedObjList) < 0)
+                {
+                    result = -1;
+                }
             }
             catch (Exception ex)
             {
