@@ -17,8 +17,8 @@ namespace IxsaVo.DAL
 
         /// <summary>
         /// Merges server rows into the local table. A row whose trimmed name already exists,
-        /// ignoring case, becomes an update keyed by StandardID; any other row is inserted with its
-        /// server id.
+        /// ignoring case, updates that local row and gives it the server id; any other row is
+        /// inserted with its server id.
         /// </summary>
         public int BulkInsertUpdateStandardTypeSqlite(List<StandardTypeModel> standardtypelist)
         {
@@ -53,8 +53,8 @@ namespace IxsaVo.DAL
                                                             [StandardType]
                                                                 SET
                                                               StandardName = @StandardName ,  CurrentInspection = @CurrentInspection ,
-                                                              ModifiedOn = @ModifiedOn , ModifiedBy = @ModifiedBy, SyncId = @SyncId
-                                                           WHERE  StandardID  = @StandardID";
+                                                              ModifiedOn = @ModifiedOn , ModifiedBy = @ModifiedBy, SyncId = @SyncId, StandardID = @StandardID
+                                                           WHERE  UPPER(TRIM(StandardName)) = UPPER(TRIM(@StandardName))";
                                     }
                                     else
                                     {
@@ -158,13 +158,14 @@ namespace IxsaVo.DAL
                                 if (Convert.ToInt32(dt.Rows[0]["IsExists"]) > 0)
                                 {
                                     // IsUpdated = 1 queues an edited row for the next sync. The
-                                    // match is on mStandardId, so the name itself can change here.
+                                    // match is on mStandardId, or on name for a new entry, so the
+                                    // name itself can change here.
                                     query = @"Update
                                                             [StandardType]
                                                                 SET
                                                               StandardName = @StandardName ,  CurrentInspection = @CurrentInspection ,
                                                               ModifiedOn = @ModifiedOn , ModifiedBy = @ModifiedBy, IsUpdated = 1, SyncId = @SyncId
-                                                           WHERE  mStandardId  = @mStandardId";
+                                                           WHERE  mStandardId  = @mStandardId OR (@mStandardId = 0 AND UPPER(TRIM(StandardName)) = UPPER(TRIM(@StandardName)))";
                                     parametersList.Add(new SQLiteParameter("@mStandardId", model.mStandardID));
                                 }
                                 else
@@ -271,8 +272,9 @@ namespace IxsaVo.DAL
                     standardTypeDefaults.Add(model);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                CommonMethods.LogError(ex.Message, "StandardType.GetStandardTypeOptionSetToSqlite()", false);
             }
             return standardTypeDefaults;
         }
@@ -367,7 +369,7 @@ namespace IxsaVo.DAL
         {
             StandardTypeModel model = new StandardTypeModel();
             DataTable dt = GetStandardTypes(name);
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 model = CommonMethods.GetItem<StandardTypeModel>(dt.Rows[0]);
             }
@@ -478,14 +480,14 @@ namespace IxsaVo.DAL
                                     parametersList.Add(new SQLiteParameter("@SyncId", Convert.ToInt32(result.SyncId)));
                                     var parameters = parametersList.ToArray();
                                     // Only rows still waiting for a server id (StandardId = 0)
-                                    // with the matching SyncId take the server's EntityId. Synced
-                                    // rows are never renumbered.
+                                    // with the matching SyncId take the server's EntityId; edited
+                                    // rows only have IsUpdated cleared. Synced rows are never renumbered.
                                     cmd.CommandText = @"
                                                                             Update
                                                                                StandardType
                                                                               Set IsUpdated = 0,
-                                                                                StandardId = @ID
-                                                                             where SyncID = @SyncId and StandardId = 0;";
+                                                                                StandardId = CASE WHEN StandardId = 0 THEN @ID ELSE StandardId END
+                                                                             where SyncID = @SyncId and (StandardId = 0 or IsUpdated = 1);";
                                     if (parameters == null || parameters.Length == 0)
                                     {
                                         iResult = cmd.ExecuteNonQuery();
@@ -503,8 +505,9 @@ namespace IxsaVo.DAL
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    CommonMethods.LogError(ex.Message, "StandardType.UpdateSyncResultSqlite()", false);
                     iResult = -1;
                 }
                 finally
@@ -517,7 +520,7 @@ namespace IxsaVo.DAL
         /// <summary>
         /// Sends every pending row in one POST under the key "StandardTypeList", then writes the
         /// server ids back. Per-item errors are saved but do not change the return value, which is
-        /// 0 unless an exception occurs.
+        /// 0 unless an exception occurs or the server ids cannot be written back.
         /// </summary>
         public int Sync(List<StandardTypeRequestModel> list)
         {
@@ -536,7 +539,8 @@ namespace IxsaVo.DAL
                     if (sync.ErrorOccured)
                         sync.Save();
                 }
-                UpdateSyncResultSqlite(SyncResult);
+                if (UpdateSyncResultSqlite(SyncResult) == -1)
+                    iResult = -1;
             }
             catch (Exception ex)
             {
