@@ -129,9 +129,16 @@ namespace IxsaVo.DosDesktopApp
             DialogResult result = prompt.ShowDialog();
             // Zone order is -1 when the spinner was not shown, which tells "not asked" apart from
             // a real order of 0.
-            return result == DialogResult.OK
+            (string ZoneName, int ZoneOrder, string AreaName, string LevelName, DialogResult Result) values = result == DialogResult.OK
                 ? (zoneTextBox.Text, showZoneOrder ? (int)zoneOrderNumericUpDown.Value : -1, areaTextBox.Text, levelTextBox.Text, DialogResult.OK)
                 : (null, -1, null, null, DialogResult.Cancel);
+            Font[] fonts = { zoneLabel.Font, zoneTextBox.Font, zoneOrderLabel.Font, areaLabel.Font, areaTextBox.Font, levelLabel.Font, levelTextBox.Font, confirmation.Font, cancel.Font };
+            prompt.Dispose();
+            foreach (Font font in fonts)
+            {
+                font.Dispose();
+            }
+            return values;
         }
     }
 }
