@@ -238,7 +238,7 @@ namespace IxsaVo
                             treeView1.ExpandAll();
                         }
                     }
-                    else
+                    else if (zoneId > 0)
                     {
                         int mZoneId = inspectionZoneObject.GetZoneIdByName(zoneName);
                         if (mZoneId != 0)
@@ -250,6 +250,10 @@ namespace IxsaVo
                         }
                         MessageBox.Show("Offline Zone saved successfully!"); 
                     } 
+                    else
+                    {
+                        MessageBox.Show("Failed to Add.");
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -342,7 +346,7 @@ namespace IxsaVo
                                     selectedNode.Expand(); // Expand to show the new area
                                 }
                                 MessageBox.Show("Saved Successfully ...");
-                            } else
+                            } else if (areaId > 0)
                             {
                                 int mAreaId = data.mAreaId;
                                 if (mAreaId > 0)
@@ -354,6 +358,10 @@ namespace IxsaVo
                                 }
                                 MessageBox.Show("Saved Successfully ...");
 
+                            }
+                            else
+                            {
+                                MessageBox.Show("Failed to Add.");
                             }
                         }
                         catch (System.Exception ex)
@@ -451,7 +459,7 @@ namespace IxsaVo
                                     selectedNode.Expand(); // Expand to show the new level
                                 }
                                 MessageBox.Show("Saved Successfully...");
-                            } else
+                            } else if (levelId > 0)
                             {
                                 int mLevelId = data.mLevelId;
                                 if (mLevelId > 0)
@@ -463,6 +471,10 @@ namespace IxsaVo
                                 }
                                 MessageBox.Show("Saved Successfully ...");
 
+                            }
+                            else
+                            {
+                                MessageBox.Show("Failed to Add Level.");
                             }
                         }
                         catch (System.Exception ex)
@@ -701,7 +713,7 @@ namespace IxsaVo
                                     CreatedBy = zone.CreatedBy,
                                     CreatedById = zone.CreatedById,
                                     ModifiedOn = DateTime.Now,
-                                    ModifiedBy = zone.ModifiedBy,
+                                    ModifiedBy = GetLoginParameter.UserId,
                                     ModifiedById = zone.ModifiedById,
                                     SyncId = zone.SyncId
                                 };
@@ -766,8 +778,7 @@ namespace IxsaVo
 
                             if (area != null)
                             {
-                                // CreatedOn is not copied into the rebuilt area, so the request
-                                // sends the DateTime default. CreatedBy and ModifiedBy are both
+                                // CreatedOn is copied from the stored area. CreatedBy and ModifiedBy are both
                                 // taken from CreatedById, which mirrors the CreatedBy column.
                                 Inspection_AreasModel updatedArea = new Inspection_AreasModel
                                 {
@@ -777,6 +788,7 @@ namespace IxsaVo
                                     ZoneID = zoneId,
                                     mZoneID = mZoneId,
                                     ZoneName = selectedNode.Parent.Text,//get zone name;
+                                    CreatedOn = area.CreatedOn,
                                     CreatedBy = area.CreatedById,
                                     CreatedById = area.CreatedById,
                                     ModifiedOn = DateTime.Now,
