@@ -343,9 +343,9 @@ namespace IxsaVo
                             treeView1.ExpandAll();
                         }
                     }
-                    else
+                    else if (result > 0)
                     {
-                        // If the internet connection is not available or saving fails, show the zone stored offline in SQLite
+                        // If the internet connection is not available, show the zone stored offline in SQLite
                         int newZoneId = inspectionZoneObject.GetZoneIdByName(zoneName);
                         // Same name lookup as the online branch. The node is added in both cases;
                         // only the message differs.
@@ -361,6 +361,10 @@ namespace IxsaVo
                         }
                         // Shown even when the lookup found nothing and no node was added.
                         MessageBox.Show("Offline Zone saved successfully!");
+                    }
+                    else
+                    {
+                        MessageBox.Show("Failed to Add.");
                     }
                 }
                 catch (Exception ex)
@@ -495,13 +499,12 @@ namespace IxsaVo
                         // Display success message
                         MessageBox.Show("Saved Successfully ...");
                     }
-                    else
+                    else if (result > 0)
                     {
                         // Update the TreeView with the new area
                         int newAreaId = area.mAreaId; // Fetch the updated area ID from SQLite
-                        // Shared by the offline path and the path where the insert returned 0 or
-                        // less. The node is added whenever the model carries a positive mAreaId,
-                        // and the same success text is shown as online.
+                        // The offline path. The node is added whenever the model carries a
+                        // positive mAreaId, and the same success text is shown as online.
                         if (newAreaId > 0) // Check if the new Area was fetched successfully
                         {
                             // Create a new child node (area) on the selected Zone node
@@ -519,6 +522,10 @@ namespace IxsaVo
 
                         // Display success message
                         MessageBox.Show("Saved Successfully ...");
+                    }
+                    else
+                    {
+                        MessageBox.Show("Failed to Add.");
                     }
                 }
                 catch (Exception ex)
@@ -653,10 +660,10 @@ namespace IxsaVo
                         // Display success message
                         MessageBox.Show("Saved Successfully...");
                     }
-                    else
+                    else if (result > 0)
                     {
-                        // Reached when offline or when the insert returned 0 or less. The node
-                        // still appears if the model holds a positive mLevelId.
+                        // Reached when offline. The node still appears if the model holds a
+                        // positive mLevelId.
                         int newLevelId = level.mLevelId; // Fetch the updated level ID from SQLite
                         if (newLevelId > 0) // Check if the new Level was fetched successfully
                         {
@@ -671,6 +678,10 @@ namespace IxsaVo
                             selectedNode.Expand();
                         }
                         MessageBox.Show("Saved Successfully ...");
+                    }
+                    else
+                    {
+                        MessageBox.Show("Failed to Add Level.");
                     }
                  
                 }
@@ -1018,7 +1029,7 @@ namespace IxsaVo
                                     CreatedBy = zoneModel.CreatedBy,
                                     CreatedById = zoneModel.CreatedById,
                                     ModifiedOn = DateTime.Now,
-                                    ModifiedBy = zoneModel.ModifiedBy,
+                                    ModifiedBy = GetLoginParameter.UserId,
                                     ModifiedById = zoneModel.ModifiedById,
                                     SyncId = zoneModel.SyncId
                                 };
@@ -1035,7 +1046,7 @@ namespace IxsaVo
                                     ModifiedOn = model.ModifiedOn,
                                     SyncId = Convert.ToInt32(zoneModel.SyncId),
                                     CreatedBy = new UserInfo { Id = zoneModel.CreatedBy },
-                                    ModifiedBy = new UserInfo { Id = zoneModel.ModifiedBy }
+                                    ModifiedBy = new UserInfo { Id = GetLoginParameter.UserId }
                                 };
                                 List<InspectionZoneRequestModel> zoneList = new List<InspectionZoneRequestModel>()
                                 {
@@ -1109,17 +1120,17 @@ namespace IxsaVo
                                     ZoneID = zoneId,
                                     mZoneID = mzoneId,
                                     ZoneName = selectedNode.Parent.Text,
+                                    CreatedOn = areaModel.CreatedOn,
                                     CreatedBy = areaModel.CreatedById,
                                     CreatedById = areaModel.CreatedById,
                                     ModifiedOn = DateTime.Now,
-                                    ModifiedBy = areaModel.CreatedById,
+                                    ModifiedBy = GetLoginParameter.UserId,
                                     ModifiedById = areaModel.ModifiedById,
                                     SyncId = areaModel.SyncId
                                 };
 
                                 // The request sends the current user as both creator and modifier,
-                                // while the local model keeps the stored creator id in CreatedBy
-                                // and ModifiedBy.
+                                // while the local model keeps the stored creator id in CreatedBy.
                                 InspectionAreaRequestModel inspArea = new InspectionAreaRequestModel()
                                 {
                                     AreaId = model.AreaId,
@@ -1210,7 +1221,7 @@ namespace IxsaVo
                                     mLevelId = levelModel.mLevelId,
                                     CreatedOn = levelModel.CreatedOn,
                                     CreatedBy = levelModel.CreatedBy,
-                                    ModifiedBy = levelModel.ModifiedBy,
+                                    ModifiedBy = GetLoginParameter.UserId,
                                     CreatedById = levelModel.CreatedById,
                                     ModifiedOn = DateTime.Now,
                                     ModifiedById = GetLoginParameter.UserId,
