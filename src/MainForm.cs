@@ -1341,7 +1341,7 @@ namespace IxsaVo
                                     ? $"Inspection Items sync failed. {session.FailedCount} item(s) could not be synced.({session.DominantError} - )  ({ session.LocalErrorMessage})"
                                     : $"Inspection Items sync partially completed.\n" +
                                       $"✔ {session.SuccessCount} succeeded\n" +
-                                      $"✖ {session.FailedCount} failed ({session.DominantError} - ) ({session.DominantError})";
+                                      $"✖ {session.FailedCount} failed ({session.DominantError} - ) ({session.LocalErrorMessage})";
                                 MessageBox.Show(msg1, "Sync Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             }
                             else
@@ -1458,12 +1458,14 @@ namespace IxsaVo
                             int result = _corActionsPic.Sync(photos);
                             if (result < 0)
                             {
-                                // A corrective action picture that fails its single retry is not
-                                // removed here. Only the else branch below removes a whole batch.
+                                // A corrective action picture that fails its single retry is still
+                                // removed from the working list and stays unsynced locally.
                                 foreach (var pic in photos)
                                 {
                                     result = _corActionsPic.Sync(new List<Corrective_Actions_PicturesModel> { pic });
                                     if (result > 0)
+                                        correctiveActionPictures.Remove(pic);
+                                    else
                                         correctiveActionPictures.Remove(pic);
                                     decimal caInc = imageIncrement;
                                     incrementPer = UpdateProgressBar(caInc, incrementPer);
@@ -1513,9 +1515,9 @@ namespace IxsaVo
                     JobsListResponse jobsListResponse = _Jobs.GetActiveJobs(GetLoginParameter.UserId, 1, 10000);
                     StandardTypesListResponse standardTypesListResponse = _standtype.GetStandardTypesForMobile(1, 10000, 0, null, "");
                     ItemTypesListResponse itemTypesListResponse = _ItemType.GetItemTypesForMobile(1, 10000, 0, null, "CreatedOn", "DESC", "");
-                    // The inspection prompt request here asks for page size 10, while the
-                    // default-data branch asks for 10000.
-                    InspectionPromptsListResponse inspectionPromptsListResponse = _inspectionPrompt.GetInspectionPromptsForMobile(1, 10, 0, null, "CreatedOn", "DESC", "");
+                    // The inspection prompt request here asks for the same page size as the
+                    // default-data branch.
+                    InspectionPromptsListResponse inspectionPromptsListResponse = _inspectionPrompt.GetInspectionPromptsForMobile(1, 10000, 0, null, "CreatedOn", "DESC", "");
                     StandardsListResponse standardsListResponse = _stand.GetStandards(1, 10000, 0, null, "CreatedOn", "DESC");
                     PrimarySecuringlistResponse primarySecuringlistResponse = _primarySecuring.GetAllPrimarySecuringForMobile();
                     SecondarySecuringlistResponse secondarySecuringlistResponse = _secondarySecuring.GetAllPrimarySecuringForMobile();
@@ -2227,11 +2229,11 @@ namespace IxsaVo
         /// </summary>
         public static void SycnCorActionCountLabel(int syncCout, int totalCount, int syncPic, int pictTotalCount, int downloadImageCount = 0)
         {
-            // Text and color are set from any thread. ForeColor is set directly, while Text is
-            // routed through Invoke when needed.
+            // Text and color are set from any thread. Both are routed through Invoke when
+            // needed.
             if (syncCout == totalCount && syncPic == pictTotalCount)
             {
-                syncCorlabel.ForeColor = Color.Green;
+                SynclableInvokeColor(syncCorlabel, Color.Green);
 
                 string text =
                 "Synced Corrective Actions "
@@ -2248,7 +2250,7 @@ namespace IxsaVo
             }
             else
             {
-                syncCorlabel.ForeColor = Color.Red;
+                SynclableInvokeColor(syncCorlabel, Color.Red);
 
                 string text =
                 "Synced Corrective Actions "
@@ -2269,7 +2271,7 @@ namespace IxsaVo
         {
             if (syncCout == totalCount && syncPic == pictTotalCount)
             {
-                syncItemlabel.ForeColor = Color.Green;
+                SynclableInvokeColor(syncItemlabel, Color.Green);
                 string text = $"Synced Inspection Items {syncCout} out of {totalCount}, " +
                               $"Pictures {syncPic} out of {pictTotalCount}";
 
@@ -2282,7 +2284,7 @@ namespace IxsaVo
             }
             else
             {
-                syncItemlabel.ForeColor = Color.Red;
+                SynclableInvokeColor(syncItemlabel, Color.Red);
                 string text = $"Synced Inspection Items {syncCout} out of {totalCount}, " +
                               $"Pictures {syncPic} out of {pictTotalCount}. Please click on “Sync” button";
 
@@ -2343,6 +2345,20 @@ namespace IxsaVo
             else
             {
                 label.Text = txt;
+            }
+        }
+        private static void SynclableInvokeColor(Control label, Color color)
+        {
+            if (label.InvokeRequired)
+            {
+                label.Invoke((MethodInvoker)delegate
+                {
+                    label.ForeColor = color;
+                });
+            }
+            else
+            {
+                label.ForeColor = color;
             }
         }
         /// <summary>
@@ -2743,8 +2759,8 @@ namespace IxsaVo
         }
         /// <summary>
         /// Auto-sync uploads only the edited corrective action and its pictures, on a background
-        /// task. Dispatcher.CurrentDispatcher there belongs to the pool thread, so the label writes
-        /// rely on SynclableInvokeText to reach the UI thread.
+        /// task. The label writes and the dashboard refresh are sent to the UI thread with
+        /// Invoke.
         /// </summary>
         private void OnCorrectiveActionsUpdated(object sender, EventArgs e)
         {
@@ -2754,7 +2770,7 @@ namespace IxsaVo
                 IxsaVo.Controls.CorrectiveActionsListControl ctl = (IxsaVo.Controls.CorrectiveActionsListControl)sender;
                 Task.Factory.StartNew(() =>
                 {
-                    Dispatcher.CurrentDispatcher.Invoke(new Action(() =>
+                    this.Invoke(new Action(() =>
                     {
                         syncCorlabel.ForeColor = Color.Chocolate;
                         SynclableInvokeText(syncCorlabel, "Processing Corrective Actions ...");
@@ -2764,7 +2780,7 @@ namespace IxsaVo
                     new Corrective_Actions().Sync(items);
                     if (ctl.updatedCorrectiveAction.correctiveActionpiclist.Count > 0)
                         _corActionsPic.Sync(ctl.updatedCorrectiveAction.correctiveActionpiclist);
-                    Dispatcher.CurrentDispatcher.Invoke(new Action(() =>
+                    this.Invoke(new Action(() =>
                     {
                         SetSyncStatus();
                     }));
