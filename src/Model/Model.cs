@@ -711,7 +711,7 @@ namespace IxsaVo.Model
             }
             catch (Exception ex)
             {
-                string message = ex.Message;
+                CommonMethods.LogError(ex.Message, "SyncResult.GetAll()", false);
             }
             return syncList;
 
