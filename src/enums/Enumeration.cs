@@ -94,7 +94,7 @@ namespace IxsaVo.enums
         {
             var fields = GetAll<T>();
             // ToDictionary throws on duplicate values, so each member of T needs a distinct Value.
-            return fields.ToDictionary(type => type.Value, type => type.Value.SplitIntoASentance());
+            return fields.ToDictionary(type => type.Value, type => type.Description);
         }
 
         public static IEnumerable<T> GetAll<T>() where T : Enumeration, new()
