@@ -92,16 +92,21 @@ namespace IxsaVo.Controls
             model.PicturePath = imagePath;
             model.ThumbnailPath = imagePath;
             model.Picture = System.IO.Path.GetFileName(imagePath);
-            Image image = new Bitmap(imagePath);
-            // Shrinks only when both sides are over the limit. A 1000x300 photo is stored at full
-            // size, while a 600x450 one goes through ResizeImage.
-            if (image.Width > 500 && image.Height > 400)
+            using (Image original = new Bitmap(imagePath))
             {
-                image = CommonMethods.ResizeImage(image, new Size(500, 400));
+                Image image = original;
+                // Shrinks only when both sides are over the limit. A 1000x300 photo is stored at
+                // full size, while a 600x450 one goes through ResizeImage.
+                if (image.Width > 500 && image.Height > 400)
+                {
+                    image = CommonMethods.ResizeImage(image, new Size(500, 400));
+                }
+                // The stored bytes come from the possibly resized image. ImageBase64 is cleared, so
+                // only this byte array and the local path describe the new photo.
+                model.itemImageBinary = CommonMethods.ImageToByte(image);
+                if (!ReferenceEquals(image, original))
+                    image.Dispose();
             }
-            // The stored bytes come from the possibly resized image. ImageBase64 is cleared, so
-            // only this byte array and the local path describe the new photo.
-            model.itemImageBinary = CommonMethods.ImageToByte(image);
             model.ImageBase64 = null;
             model.isCUPic = true;
         }
@@ -175,9 +180,14 @@ namespace IxsaVo.Controls
 
         private void btnAddStandard_Click(object sender, EventArgs e)
         {
+            if (!(itemTypecomboBox.SelectedValue is int))
+            {
+                MessageBox.Show("Item Type is required.");
+                return;
+            }
             StandardAddEditForm standard = new StandardAddEditForm();
-            // An item type must be selected: the direct (int) cast of SelectedValue throws when it
-            // is null. The same value scopes the standards reloaded after the dialog.
+            // An item type must be selected, or the user is asked for one first. The same value
+            // scopes the standards reloaded after the dialog.
             standard._selectedItemTypeId = (int)itemTypecomboBox.SelectedValue;
             standard.ShowDialog();
             GetIStandardOptionSetToSqlite((int)itemTypecomboBox.SelectedValue);
@@ -548,7 +558,6 @@ namespace IxsaVo.Controls
             }
             else
             {
-                MessageBox.Show("Area saved successfully!");
                 // mZoneID keeps the combo's zone key alongside the looked-up ZoneID. Only ZoneID
                 // and ZoneName go into the sync request.
                 var inspectionAreaModel = new Inspection_AreasModel()
@@ -568,6 +577,8 @@ namespace IxsaVo.Controls
                     // Same order as for zones: local insert first, then sync only when the insert
                     // reports success and the connection check passes.
                     int resultSqlit = _inspArea.InsertUpdateInspectionAreasSqlite(inspectionAreaModel);
+                    if (resultSqlit > 0) MessageBox.Show("Area saved successfully!");
+                    else MessageBox.Show("Failed to add Area.");
                     if (resultSqlit > 0 && InternetConnection.CheckForInternetConnection())
                     {
                         List<InspectionAreaRequestModel> inspectionAreasReqList = new List<InspectionAreaRequestModel>()
@@ -649,7 +660,6 @@ namespace IxsaVo.Controls
             }
             else
             {
-                MessageBox.Show("Level saved successfully!");
                 int finalAreaOrderId = _insplevel.GetAreaIdByPK(areaId);
                 var inspectionLevelModel = new InspectionLevelsModel()
                 {
@@ -668,6 +678,8 @@ namespace IxsaVo.Controls
                     // Local insert first; the server sync follows only on a positive insert result
                     // while online.
                     int resultSqlit = _insplevel.InsertUpdateInspectionLevelsSqlite(inspectionLevelModel);
+                    if (resultSqlit > 0) MessageBox.Show("Level saved successfully!");
+                    else MessageBox.Show("Failed to add Level.");
                     if (resultSqlit > 0 && InternetConnection.CheckForInternetConnection())
                     {
                         List<InspectionLevelRequestModel> inspectionLevelsReqList = new List<InspectionLevelRequestModel>()
