@@ -476,7 +476,7 @@ namespace IxsaVo.Controls
                     {
                         // picIndex must be below the list count. The entry leaves the list only
                         // after DeleteSync returns above 0. RemoveAt then moves every later
-                        // picture down one index.
+                        // picture down one index, so ShowPictures fills the slots again.
                         var model = _editItemInventoryModel.Inspection_Item_Pictures[picIndex];
                         var models = new List<Inspection_Item_PicturesModel> { model };
                         int deleteRes = new Inspection_Item_Pictures().DeleteSync(models);
@@ -484,6 +484,7 @@ namespace IxsaVo.Controls
                         {
                             _editItemInventoryModel.Inspection_Item_Pictures.RemoveAt(picIndex);
                             ResetPictureBoxAndTextBox(picIndex);
+                            ShowPictures();
                             MessageBox.Show("Picture and its comment deleted successfully");
                         }
                         else
