@@ -803,8 +803,9 @@ namespace IxsaVo.DAL
                                     parameters.Add(new SQLiteParameter("@LocalFKId3", Convert.ToInt32(resItem.LocalFKId3)));
 
                                     SQLiteParameter[] parms = parameters.ToArray();
-                                    // Only rows still at inspectionpromptID 0 with the matching
-                                    // SyncID are touched, so a given result takes effect once. The
+                                    // Only rows with the matching SyncID that are still at
+                                    // inspectionpromptID 0, or were edited under this server id,
+                                    // are touched, so a given result takes effect once. The
                                     // COALESCE reads ItemTypeID from the ItemType row for the
                                     // prompt's mItemTypeID when one exists.
                                     cmd.CommandText = @"
@@ -820,7 +821,7 @@ namespace IxsaVo.DAL
                                                                                                     (SELECT ItemTypeID FROM ItemType WHERE mItemTypeID = Item_Inspection_Prompt.mItemTypeID),
                                                                                                     ItemTypeID  -- Keep original value if subquery returns NULL
                                                                                                         )
-                                                                             where SyncID = @SyncId and inspectionpromptID = 0;";
+                                                                             where SyncID = @SyncId and (inspectionpromptID = 0 or (inspectionpromptID = @ID and IsUpdated = 1));";
                                     if (parms == null || parms.Length == 0)
                                     {
                                         result = cmd.ExecuteNonQuery();
