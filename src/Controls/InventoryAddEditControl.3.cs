@@ -478,7 +478,7 @@ namespace IxsaVo.Controls
                             }
                         }
 
-                        inspectionResult.Results = (string)"Pass";
+                        inspectionResult.Results = "Pass";
                         dataGridViewRow.Cells["Results"].Value = inspectionResult.Results;
 
                         // The returned id is written back to the row, so a later click on this row
@@ -514,7 +514,7 @@ namespace IxsaVo.Controls
                         {
                             // The item was already saved above with the earlier condition, so this
                             // combo change reaches the database only through a later save.
-                            ConditionCombox.Text = (string)"Pass";
+                            ConditionCombox.Text = "Pass";
                         }
 
                         PromptdataGridView.InvalidateRow(dataGridViewRow.Index);
@@ -530,7 +530,7 @@ namespace IxsaVo.Controls
                     }
                     else if (buttonclick1 == "Fail")
                     {
-                        inspectionResult.Results = (string)"Fail";
+                        inspectionResult.Results = "Fail";
                         dataGridViewRow.Cells["Results"].Value = inspectionResult.Results;
                         ConditionCombox.Text = "Fail";
 

@@ -54,7 +54,7 @@ namespace IxsaVo.DAL
                             SQLiteParameter[] arrSqlParams = null;
                             List<SQLiteParameter> lstSQLParams = new List<SQLiteParameter>();
                             lstSQLParams.Add(new SQLiteParameter("@mIns_res_ID", mIns_res_ID));
-                            arrSqlParams = (SQLiteParameter[])lstSQLParams.ToArray();
+                            arrSqlParams = lstSQLParams.ToArray();
 
                             command.CommandText = @"Update
                                                             Inspection_Results
@@ -208,7 +208,7 @@ namespace IxsaVo.DAL
             catch (Exception exception)
             {
                 insp_results_id = -1;
-                CommonMethods.LogError(exception.Message.ToString(), "InspectionResults.InsertUpdate()");
+                CommonMethods.LogError(exception.Message, "InspectionResults.InsertUpdate()");
             }
             return insp_results_id;
         }
@@ -263,7 +263,7 @@ namespace IxsaVo.DAL
                                 lstParam.Add(new SQLiteParameter("@ModifiedBy", item.ModifiedBy));
                                 lstParam.Add(new SQLiteParameter("@SyncId", item.SyncId));
                                 lstParam.Add(new SQLiteParameter("@JobNo", item.JobNo));
-                                SQLiteParameter[] arrSqlParams = (SQLiteParameter[])lstParam.ToArray();
+                                SQLiteParameter[] arrSqlParams = lstParam.ToArray();
                                 command.Parameters.Clear();
                                 command.CommandText = sqlcommand;
                                 if (arrSqlParams == null)
@@ -285,7 +285,7 @@ namespace IxsaVo.DAL
                 }
                 catch (Exception exception)
                 {
-                    CommonMethods.LogError(exception.Message.ToString(), "InspectionResults.BulkInsert()");
+                    CommonMethods.LogError(exception.Message, "InspectionResults.BulkInsert()");
                     retVal = -1;
                 }
                 finally
@@ -352,7 +352,7 @@ namespace IxsaVo.DAL
             catch (Exception exception)
             {
                 retVal = -1;
-                CommonMethods.LogError(exception.Message.ToString(), "InspectionResults.BulkInsert(Transaction)");
+                CommonMethods.LogError(exception.Message, "InspectionResults.BulkInsert(Transaction)");
                 throw;
             }
             return retVal;
@@ -444,7 +444,7 @@ namespace IxsaVo.DAL
             }
             catch (Exception exception)
             {
-                CommonMethods.LogError(exception.Message.ToString(), "InspectionResults.GetUnSyncInspectionResults()");
+                CommonMethods.LogError(exception.Message, "InspectionResults.GetUnSyncInspectionResults()");
             }
             return lstEntity;
         }
@@ -556,7 +556,7 @@ namespace IxsaVo.DAL
                                     lstSQLParams.Add(new SQLiteParameter("@ins_res_ID", Convert.ToInt32(syncResult.EntityId)));
                                     lstSQLParams.Add(new SQLiteParameter("@SyncId", Convert.ToInt32(syncResult.SyncId)));
                                     lstSQLParams.Add(new SQLiteParameter("@LocalFKId", Convert.ToInt32(syncResult.LocalFKId)));
-                                    arrSqlParams = (SQLiteParameter[])lstSQLParams.ToArray();
+                                    arrSqlParams = lstSQLParams.ToArray();
                                     command.Parameters.Clear();
 
                                     // Both updates run in one batch inside the transaction, so
@@ -659,7 +659,7 @@ namespace IxsaVo.DAL
             }
             catch (Exception exception)
             {
-                CommonMethods.LogError(exception.Message.ToString(), "InspectionResults.GetUnSyncInspectionResults(itemId)");
+                CommonMethods.LogError(exception.Message, "InspectionResults.GetUnSyncInspectionResults(itemId)");
             }
             return lstEntity;
         }
@@ -835,7 +835,7 @@ namespace IxsaVo.DAL
                                     SQLiteParameter[] arrSqlParams = null;
                                     List<SQLiteParameter> lstSQLParams = new List<SQLiteParameter>();
                                     lstSQLParams.Add(new SQLiteParameter("@mins_res_ID", syncResult.EntityId));
-                                    arrSqlParams = (SQLiteParameter[])lstSQLParams.ToArray();
+                                    arrSqlParams = lstSQLParams.ToArray();
                                     command.Parameters.Clear();
                                     command.CommandText = sqlcommand;
 
