@@ -438,7 +438,7 @@ namespace IxsaVo.DAL
                          LEFT JOIN Inspection_Results inpR 
                          ON prmpt.mInspectionpromptID = inpR.mInspectionpromptID 
                          AND inpR.mItemId = @mItemId
-                         WHERE prmpt.mItemTypeID = @mItemTypeID 
+                         WHERE (@mItemTypeID > 0 AND prmpt.mItemTypeID = @mItemTypeID)
                             OR (@mPSId > 0 AND prmpt.mPSId = @mPSId )
                             OR (@mSCSId > 0 AND prmpt.mSCSId = @mSCSId )
                             OR (@mSSId > 0 AND prmpt.mSSId = @mSSId )

@@ -116,16 +116,21 @@ namespace IxsaVo.DAL
                                 {
                                     if (Convert.ToInt32(dt.Rows[0]["IsExists"]) > 0)
                                     {
-                                        // The update matches on SyncId, leaves the m-columns and
-                                        // creation fields as stored, and sets IsUpdated = 1, which
-                                        // makes GetUnSyncInspectionPrompts pick the row up again.
+                                        // The update matches the rows the check found, leaves the
+                                        // m-columns and creation fields as stored, and sets
+                                        // IsUpdated = 1, which makes GetUnSyncInspectionPrompts
+                                        // pick the row up again.
                                         sqlQuery = @"Update Item_Inspection_Prompt
                                                             SET
                                                              Prompt = @Prompt , Reference = @Reference ,
                                                              ItemTypeID = @ItemTypeID , ModifiedOn = @ModifiedOn,
                                                              ModifiedBy = @ModifiedBy, IsUpdated = 1,
                                                                 PSid=@PSid, SCSId=@SCSId, SSId=@SSId
-                                                          WHERE  SyncId  = @SyncId";
+                                                          WHERE  UPPER(TRIM(Prompt)) = UPPER(TRIM(@Prompt)) and
+                                                                 ((ItemTypeID > 0 AND ItemTypeID = @ItemTypeID) OR
+                                                                  (PSId > 0 and PSId = @PSid) OR
+                                                                  (SCSId > 0 and SCSId = @SCSId) OR
+                                                                  (SSId > 0 AND SSId = @SSId) )";
                                     }
                                     else
                                     {
@@ -475,7 +480,7 @@ namespace IxsaVo.DAL
                          LEFT JOIN Inspection_Results inpR 
                          ON prmpt.mInspectionpromptID = inpR.mInspectionpromptID 
                          AND inpR.mItemId = @mItemId
-                         WHERE prmpt.mItemTypeID = @mItemTypeID 
+                         WHERE (@mItemTypeID > 0 AND prmpt.mItemTypeID = @mItemTypeID)
                             OR (@mPSId > 0 AND prmpt.mPSId = @mPSId )
                             OR (@mSCSId > 0 AND prmpt.mSCSId = @mSCSId )
                             OR (@mSSId > 0 AND prmpt.mSSId = @mSSId )

@@ -37,7 +37,7 @@ namespace IxsaVo.DAL
                     {
                         using (var transaction = conn.BeginTransaction())
                         {
-                            string existsSqlCmd = "SELECT count(*) As IsExists From ItemType where UPPER(TRIM(Name)) = UPPER(TRIM(@ItemTypeName))";
+                            string existsSqlCmd = "SELECT count(*) As IsExists From ItemType where ItemTypeID = @ItemTypeID OR UPPER(TRIM(Name)) = UPPER(TRIM(@ItemTypeName))";
                             string satement = null;
                             foreach (var item in itemTypelist)
                             {
@@ -49,7 +49,7 @@ namespace IxsaVo.DAL
                                 if (string.IsNullOrEmpty(item.SyncId))
                                     item.SyncId = item.ItemTypeID.ToString();
                                 cmdd.Parameters.AddWithValue("@ItemTypeName", item.Name);
-
+                                cmdd.Parameters.AddWithValue("@ItemTypeID", item.ItemTypeID);
 
                                 using (var da = new SQLiteDataAdapter(cmdd))
                                     da.Fill(dt);
@@ -58,14 +58,15 @@ namespace IxsaVo.DAL
                                 {
                                     if (Convert.ToInt32(dt.Rows[0]["IsExists"]) > 0)
                                     {
-                                        // Only the update branch leaves out @CreatedOn and
-                                        // @CreatedBy. The insert sets IsSynced = 1 because these
-                                        // rows came from the server.
+                                        // The row with this ItemTypeID or this name takes the
+                                        // server's id and name. Only the update branch leaves out
+                                        // @CreatedOn and @CreatedBy. The insert sets IsSynced = 1
+                                        // because these rows came from the server.
                                         satement = @"Update ItemType
                                                             SET
-                                                             Name = @Name , ModifiedOn = @ModifiedOn ,
+                                                             ItemTypeID = @ItemTypeID, Name = @Name , ModifiedOn = @ModifiedOn ,
                                                             ModifiedBy = @ModifiedBy, IsUpdated = 0
-                                                         WHERE ItemTypeID = @ItemTypeID";
+                                                         WHERE ItemTypeID = @ItemTypeID OR UPPER(TRIM(Name)) = UPPER(TRIM(@Name))";
                                     }
                                     else
                                     {

@@ -41,7 +41,7 @@ namespace IxsaVo.DAL
                         {
                             // Match is case-insensitive and ignores surrounding spaces, so " Rope"
                             // and "rope" count as the same name.
-                            string existQuery = "SELECT count(*) As IsExists From PrimarySecuring where UPPER(TRIM(Name)) = UPPER(TRIM(@Name)) ";
+                            string existQuery = "SELECT count(*) As IsExists From PrimarySecuring where Id = @Id OR UPPER(TRIM(Name)) = UPPER(TRIM(@Name)) ";
                             string query = null;
                             foreach (PrimarySecuringModel model in primarySecuringList)
                             {
@@ -56,6 +56,7 @@ namespace IxsaVo.DAL
                                     if (string.IsNullOrEmpty(model.SyncId))
                                         model.SyncId = model.Id.ToString();
                                     sqlcmd.Parameters.AddWithValue("@Name", model.Name);
+                                    sqlcmd.Parameters.AddWithValue("@Id", model.Id);
                                     using (sqlcmd)
                                     using (var da = new SQLiteDataAdapter(sqlcmd))
                                         da.Fill(dt);
@@ -66,15 +67,15 @@ namespace IxsaVo.DAL
                                     {
                                         if (Convert.ToInt32(dt.Rows[0]["IsExists"]) > 0)
                                         {
-                                            // The name is matched by text but the update is keyed
-                                            // on Id, so the row only changes if the existing row
-                                            // also has the incoming Id.
+                                            // The rows the check found are updated: a row renamed
+                                            // on the server is found by its Id, and a local row of
+                                            // that name takes the server's Id.
                                             query = @"Update
                                                             PrimarySecuring
                                                               SET
-                                                               Name = @Name ,  ModifiedOn = @ModifiedOn , SyncId = @SyncId,
+                                                               Id = @Id, Name = @Name ,  ModifiedOn = @ModifiedOn , SyncId = @SyncId,
                                                                ModifiedBy = @ModifiedBy
-                                                       WHERE  Id = @Id";
+                                                       WHERE  Id = @Id OR UPPER(TRIM(Name)) = UPPER(TRIM(@Name))";
                                         }
                                         else
                                         {

@@ -102,9 +102,9 @@ namespace IxsaVo.DAL
                     {
                         using (SQLiteTransaction transaction = connection.BeginTransaction())
                         {
-                            // Matches on the name with spaces trimmed and case ignored, so "
-                            // Straps " from the server finds a local "straps".
-                            String executeQuery = @"SELECT count(*) As IsExists From SafetySecuring where UPPER(TRIM(SSName)) = UPPER(TRIM(@SSName))";
+                            // Matches on SSId, or on the name with spaces trimmed and case ignored,
+                            // so " Straps " from the server finds a local "straps".
+                            String executeQuery = @"SELECT count(*) As IsExists From SafetySecuring where SSId = @SSId OR UPPER(TRIM(SSName)) = UPPER(TRIM(@SSName))";
                             String existsQry = null;
                             foreach (SafetySecuringModel model in securingList)
                             {
@@ -119,6 +119,7 @@ namespace IxsaVo.DAL
                                     if (String.IsNullOrEmpty(model.SyncId))
                                         model.SyncId = model.SSId.ToString();
                                     cmds.Parameters.AddWithValue("@SSName", model.SSName);
+                                    cmds.Parameters.AddWithValue("@SSId", model.SSId);
                                     new SQLiteDataAdapter(cmds).Fill(dt);
                                     // count(*) always returns exactly one row, so the branch below
                                     // is always reached and the choice rests on whether the count
@@ -127,15 +128,15 @@ namespace IxsaVo.DAL
                                     {
                                         if (Convert.ToInt32(dt.Rows[0]["IsExists"]) > 0)
                                         {
-                                            // An existing name is updated by SSId rather than by
-                                            // name, so the stored name is replaced with the
-                                            // trimmed incoming one, for example "Straps".
+                                            // The row with this SSId or this name takes the
+                                            // server's SSId and the trimmed incoming name, for
+                                            // example "Straps".
                                             existsQry = @"Update
                                                             SafetySecuring
                                                               SET
-                                                               SSName = @Name ,  ModifiedOn = @ModifiedOn , SyncId = @SyncId,
+                                                               SSId = @Id, SSName = @Name ,  ModifiedOn = @ModifiedOn , SyncId = @SyncId,
                                                                ModifiedBy = @ModifiedBy
-                                                       WHERE  SSId = @Id";
+                                                       WHERE  SSId = @Id OR UPPER(TRIM(SSName)) = UPPER(TRIM(@Name))";
                                         }
                                         else
                                         {

@@ -29,7 +29,7 @@ namespace IxsaVo.DAL
                     {
                         using (SQLiteTransaction transaction = connection.BeginTransaction())
                         {
-                            string strCheck = "SELECT count(*) As IsExists From SecondarySecuring where UPPER(TRIM(Name)) = UPPER(TRIM(@Name))";
+                            string strCheck = "SELECT count(*) As IsExists From SecondarySecuring where Id = @Id OR UPPER(TRIM(Name)) = UPPER(TRIM(@Name))";
                             string strquery = null;
                             foreach (SecondarySecuringModel model in secondarySecuringList)
                             {
@@ -43,6 +43,7 @@ namespace IxsaVo.DAL
                                     if (string.IsNullOrEmpty(model.SyncId))
                                         model.SyncId = model.Id.ToString();
                                     cmdCheck.Parameters.AddWithValue("@Name", model.Name);
+                                    cmdCheck.Parameters.AddWithValue("@Id", model.Id);
                                     new SQLiteDataAdapter(cmdCheck).Fill(dt);
                                     if (dt.Rows.Count > 0)
                                     {
@@ -54,14 +55,15 @@ namespace IxsaVo.DAL
                                         }
                                         else
                                         {
-                                            // An existing name is updated by Id, not by name.
-                                            // CreatedOn and CreatedBy are left as they were.
+                                            // The row with this Id or this name takes the server's
+                                            // Id and name. CreatedOn and CreatedBy are left as they
+                                            // were.
                                             strquery = @"Update
                                                         SecondarySecuring
                                                           SET
-                                                            Name = @Name ,  ModifiedOn = @ModifiedOn , SyncId = @SyncId,
+                                                            Id = @Id, Name = @Name ,  ModifiedOn = @ModifiedOn , SyncId = @SyncId,
                                                            ModifiedBy = @ModifiedBy
-                                                        WHERE  Id = @Id";
+                                                        WHERE  Id = @Id OR UPPER(TRIM(Name)) = UPPER(TRIM(@Name))";
                                         }
                                     }
                                     List<SQLiteParameter> parameters = new List<SQLiteParameter>();

@@ -258,7 +258,8 @@ namespace IxsaVo.DAL
                                                               Standardtypeid = @Standardtypeid,mStandardtypeid = @mStandardtypeid  , Name = @Name ,
                                                               ItemtypeID = @ItemtypeID,mItemtypeID = @mItemtypeID , ModifiedOn = @ModifiedOn ,
                                                               ModifiedBy = @ModifiedBy, IsUpdated = 1
-                                                            WHERE  mStandardId  = @mStandardId";
+                                                            WHERE  mStandardId  = @mStandardId OR (@mStandardId = 0 AND UPPER(TRIM(Name)) = UPPER(TRIM(@Name))
+                                                            AND mItemtypeID = @mItemtypeID AND mStandardtypeid = @mStandardtypeid)";
 
                                         sqliteparam.Add(new SQLiteParameter("@mStandardID", model.mStandardID));
                                     }

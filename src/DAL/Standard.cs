@@ -44,11 +44,11 @@ namespace IxsaVo.DAL
                     {
                         using (SQLiteTransaction objTrans = conn.BeginTransaction())
                         {
-                            // Matches on name after trimming and upper-casing both sides, so "
-                            // abc" and "ABC" count as the same standard, together with the
-                            // ItemtypeID and Standardtypeid values exactly as received.
-                            string isroleExistsqry = @"SELECT count(*) As IsExists From Standard where UPPER(TRIM(Name)) = UPPER(TRIM(@Name)) 
-                                                    AND ItemtypeID = @ItemtypeID AND Standardtypeid = @Standardtypeid";
+                            // Matches on StandardID, or on name after trimming and upper-casing both
+                            // sides, so " abc" and "ABC" count as the same standard, together with
+                            // the ItemtypeID and Standardtypeid values exactly as received.
+                            string isroleExistsqry = @"SELECT count(*) As IsExists From Standard where StandardID = @StandardID OR (UPPER(TRIM(Name)) = UPPER(TRIM(@Name)) 
+                                                    AND ItemtypeID = @ItemtypeID AND Standardtypeid = @Standardtypeid)";
                             string strQry = null;
                             foreach (IxsaVo.Model.StandardModel model in standardlist)
                             {
@@ -64,6 +64,7 @@ namespace IxsaVo.DAL
                                 cmdIsStanardtypeExists.Parameters.AddWithValue("@Name", model.Name);
                                 cmdIsStanardtypeExists.Parameters.AddWithValue("@Standardtypeid", model.Standardtypeid);
                                 cmdIsStanardtypeExists.Parameters.AddWithValue("@ItemtypeID", model.ItemtypeID);
+                                cmdIsStanardtypeExists.Parameters.AddWithValue("@StandardID", model.StandardID);
 
                                 new SQLiteDataAdapter(cmdIsStanardtypeExists).Fill(dt);
 
@@ -89,17 +90,18 @@ namespace IxsaVo.DAL
                                 {
                                     if (Convert.ToInt32(dt.Rows[0]["IsExists"]) > 0)
                                     {
-                                        // The update targets the row whose StandardID equals the
-                                        // incoming one, not the row found by name, and it leaves
-                                        // the mStandardtypeid, mItemtypeID, CreatedOn and
-                                        // CreatedBy columns as they are.
+                                        // The update targets the rows the check found, which take
+                                        // the incoming StandardID, and it leaves the
+                                        // mStandardtypeid, mItemtypeID, CreatedOn and CreatedBy
+                                        // columns as they are.
                                         strQry = @" Update
                                                             " + NameValues.StandardTable + @"
                                                                SET
-                                                              Standardtypeid = @Standardtypeid , Name = @Name ,
+                                                              StandardID = @StandardID, Standardtypeid = @Standardtypeid , Name = @Name ,
                                                               ItemtypeID = @ItemtypeID , ModifiedOn = @ModifiedOn ,
                                                               ModifiedBy = @ModifiedBy, SyncId = @SyncId
-                                                            WHERE  StandardID  = @StandardID";
+                                                            WHERE  StandardID  = @StandardID OR (UPPER(TRIM(Name)) = UPPER(TRIM(@Name))
+                                                            AND ItemtypeID = @ItemtypeID AND Standardtypeid = @Standardtypeid)";
                                     }
                                     else
                                     {
@@ -264,7 +266,8 @@ namespace IxsaVo.DAL
                                                               Standardtypeid = @Standardtypeid,mStandardtypeid = @mStandardtypeid  , Name = @Name ,
                                                               ItemtypeID = @ItemtypeID,mItemtypeID = @mItemtypeID , ModifiedOn = @ModifiedOn ,
                                                               ModifiedBy = @ModifiedBy, IsUpdated = 1
-                                                            WHERE  mStandardId  = @mStandardId";
+                                                            WHERE  mStandardId  = @mStandardId OR (@mStandardId = 0 AND UPPER(TRIM(Name)) = UPPER(TRIM(@Name))
+                                                            AND mItemtypeID = @mItemtypeID AND mStandardtypeid = @mStandardtypeid)";
                                     paramList.Add(new SQLiteParameter("@mStandardId", model.mStandardID));
 
                                 }

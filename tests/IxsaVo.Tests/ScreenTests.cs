@@ -2,6 +2,7 @@ using IxsaVo.Common;
 using IxsaVo.DAL;
 using IxsaVo.Model;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -24,6 +25,12 @@ namespace IxsaVo.Tests
 
             Assert.Equal(new[] { "Bolted" }, Names(new Controls.PrimaryRetentionsControl(), "PrimaryName"));
             Assert.Equal(new[] { "Safety Wire" }, Names(new Controls.SecondaryRetentionsControl(), "SecondaryName"));
+
+            // The server's list takes over the offline row of the same name, then renames it.
+            var primary = new PrimarySecuring();
+            primary.BulkInsertUpdatePrimarySecuringSqlite(new List<PrimarySecuringModel> { new PrimarySecuringModel { Id = 1, Name = "Bolted" } });
+            primary.BulkInsertUpdatePrimarySecuringSqlite(new List<PrimarySecuringModel> { new PrimarySecuringModel { Id = 1, Name = "Bolted Flange" } });
+            Assert.Equal(new[] { "Bolted Flange" }, Names(new Controls.PrimaryRetentionsControl(), "PrimaryName"));
         }
 
         /// <summary>The names a retention list shows once its screen is open.</summary>
